@@ -1,0 +1,48 @@
+using Microsoft.AspNetCore.OData;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.OData.ModelBuilder;
+using Quasator.Server.Data;
+using Quasator.Server.Models.quasator;
+
+var builder = WebApplication.CreateBuilder(args);
+
+// SQLite stands in for SQL Server: both contexts share the one database file.
+var connectionString = builder.Configuration.GetConnectionString("quasatorConnection");
+builder.Services.AddDbContext<quasatorContext>(options => options.UseSqlite(connectionString));
+builder.Services.AddDbContext<ApplicationIdentityDbContext>(options => options.UseSqlite(connectionString));
+
+var oDataBuilder = new ODataConventionModelBuilder();
+oDataBuilder.EntitySet<Event>("Events");
+oDataBuilder.EntitySet<EventAction>("EventActions");
+oDataBuilder.EntitySet<EventFile>("EventFiles");
+oDataBuilder.EntitySet<Quasator.Server.Models.quasator.File>("Files");
+oDataBuilder.EntitySet<PoliDiv>("PoliDivs");
+oDataBuilder.EntitySet<PoliDivEntity>("PoliDivEntities");
+oDataBuilder.EntitySet<Status>("Statuses");
+oDataBuilder.EntitySet<TypeOfAction>("TypeOfActions");
+oDataBuilder.EntitySet<TypeOfEvent>("TypeOfEvents");
+oDataBuilder.EntitySet<AspNetUser>("AspNetUsers");
+oDataBuilder.EntitySet<AspNetRole>("AspNetRoles");
+oDataBuilder.EntitySet<AspNetUserRole>("AspNetUserRoles");
+
+builder.Services.AddControllers().AddOData(options =>
+{
+    options.AddRouteComponents("odata/quasator", oDataBuilder.GetEdmModel())
+        .Count().Filter().OrderBy().Expand().Select().SetMaxTop(null);
+    // Dates are stored as UTC (the schema's CURRENT_TIMESTAMP), so they are read and written as UTC.
+    options.TimeZone = TimeZoneInfo.Utc;
+});
+
+var app = builder.Build();
+
+using (var scope = app.Services.CreateScope())
+{
+    var schema = System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "quasator.sql"));
+    scope.ServiceProvider.GetRequiredService<quasatorContext>().Database.ExecuteSqlRaw(schema);
+}
+
+app.MapControllers();
+
+app.Run();
+
+public partial class Program { }
