@@ -1,7 +1,9 @@
+using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.OData;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.OData.ModelBuilder;
 using Quasator.Server.Data;
+using Quasator.Server.Models;
 using Quasator.Server.Models.quasator;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -10,6 +12,17 @@ var builder = WebApplication.CreateBuilder(args);
 var connectionString = builder.Configuration.GetConnectionString("quasatorConnection");
 builder.Services.AddDbContext<quasatorContext>(options => options.UseSqlite(connectionString));
 builder.Services.AddDbContext<ApplicationIdentityDbContext>(options => options.UseSqlite(connectionString));
+
+// Sign-in needs a confirmed e-mail; the default token providers make the e-mailed codes and links.
+builder.Services.AddIdentity<ApplicationUser, ApplicationRole>(options => options.SignIn.RequireConfirmedEmail = true)
+    .AddEntityFrameworkStores<ApplicationIdentityDbContext>()
+    .AddDefaultTokenProviders();
+builder.Services.ConfigureApplicationCookie(options =>
+{
+    // The client's API calls get a status code instead of a redirect to a server login page.
+    options.Events.OnRedirectToLogin = context => { context.Response.StatusCode = StatusCodes.Status401Unauthorized; return Task.CompletedTask; };
+    options.Events.OnRedirectToAccessDenied = context => { context.Response.StatusCode = StatusCodes.Status403Forbidden; return Task.CompletedTask; };
+});
 
 var oDataBuilder = new ODataConventionModelBuilder();
 oDataBuilder.EntitySet<Event>("Events");
@@ -40,6 +53,9 @@ using (var scope = app.Services.CreateScope())
     var schema = System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "quasator.sql"));
     scope.ServiceProvider.GetRequiredService<quasatorContext>().Database.ExecuteSqlRaw(schema);
 }
+
+app.UseAuthentication();
+app.UseAuthorization();
 
 app.MapControllers();
 
