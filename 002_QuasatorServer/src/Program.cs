@@ -54,10 +54,15 @@ using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<quasatorContext>().Database.ExecuteSqlRaw(schema);
 }
 
+// The client: its framework files, its static files, and index.html for its own routes.
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
+
 app.UseAuthentication();
 app.UseAuthorization();
 
 app.MapControllers();
+app.MapFallbackToFile("index.html");
 
 app.Run();
 

@@ -95,7 +95,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
             {
                 // The dialog closes only after the update succeeds and returns the edited entity;
                 // a failure keeps the dialog open and shows the alert.
-                await quasatorService.UpdatePoliDiv(id: Id, body: poliDiv);
+                await quasatorService.UpdatePoliDiv(id: Id, poliDiv: poliDiv);
                 DialogService.Close(poliDiv);
             }
             catch (System.Exception)

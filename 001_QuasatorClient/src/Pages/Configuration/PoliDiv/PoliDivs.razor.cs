@@ -239,7 +239,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
         protected async System.Threading.Tasks.Task PoliDivEntitiesAddButtonClick(MouseEventArgs args, global::Quasator.Server.Models.quasator.PoliDiv data)
         {
             // The parent key is passed so the new entity is created under the expanded division.
-            await DialogService.OpenAsync<AddPoliDivEntity>("Add PoliDivEntities" , new Dictionary<string, object> { {"PoliDivId" , data.Id} });
+            await DialogService.OpenAsync<CreatePoliDivEntity>("Add PoliDivEntities" , new Dictionary<string, object> { {"PoliDivId" , data.Id} });
             // The detail grid has no LoadData and shows an in-memory list. The list must therefore
             // be fetched again before Reload, or a newly added entity would not appear.
             await GetChildData(data);

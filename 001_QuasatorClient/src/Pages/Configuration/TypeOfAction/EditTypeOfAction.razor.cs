@@ -6,7 +6,6 @@ using Microsoft.JSInterop;
 using Radzen;
 using Radzen.Blazor;
 using System.Net;
-using Quasator.Client.Helpers;
 
 namespace Quasator.Client.Pages.Configuration.TypeOfAction
 {

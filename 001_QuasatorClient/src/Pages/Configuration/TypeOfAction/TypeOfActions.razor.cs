@@ -83,7 +83,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
                 // column filters. An empty grid filter becomes "true" so the expression stays
                 // well-formed. A total count is asked for only when both Top and Skip are set,
                 // since the pager needs it only then.
-                var result = await quasatorService.GetTypeOfActions(filter: $@"(contains(CreatedBy,""{search}"") or contains(UpdatedBy,""{search}"") or contains(DeletedBy,""{search}"") or contains(ProcessedBy,""{search}"") or contains(Name,""{search}"")) and {(string.IsNullOrEmpty(args.Filter) ? "true" : args.Filter)}", orderby: $"{args.OrderBy}", expand: null, top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null, select: null, search: null);
+                var result = await quasatorService.GetTypeOfActions(filter: $@"(contains(CreatedBy,""{search}"") or contains(UpdatedBy,""{search}"") or contains(DeletedBy,""{search}"") or contains(ProcessedBy,""{search}"") or contains(Name,""{search}"")) and {(string.IsNullOrEmpty(args.Filter) ? "true" : args.Filter)}", orderby: $"{args.OrderBy}", expand: null, top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null, select: null);
                 // The result is wrapped so the grid can treat the server page as its data source.
                 typeOfActions = result.Value.AsODataEnumerable();
                 // The total matching rows, not the page size. The pager uses it to work out the

@@ -51,7 +51,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
         {
             // typeOfEvent stays null until this call completes. The form's Visible condition
             // checks for null, so the form is hidden meanwhile.
-            typeOfEvent = await quasatorService.GetTypeOfEventById(query: null, expected_Id: Id);
+            typeOfEvent = await quasatorService.GetTypeOfEventById(expand: null, id: Id);
         }
         protected async Task FormSubmit()
         {
@@ -94,7 +94,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
             canEdit = true;
             // This replaces the local object, discarding unsaved edits, and takes in the server's
             // current values.
-            typeOfEvent = await quasatorService.GetTypeOfEventById(query: null, expected_Id: Id);
+            typeOfEvent = await quasatorService.GetTypeOfEventById(expand: null, id: Id);
         }
 
         /// <summary>

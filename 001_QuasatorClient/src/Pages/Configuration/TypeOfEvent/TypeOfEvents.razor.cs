@@ -79,7 +79,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
         // valid. With search "ab" and no column filter, the result is (contains(CreatedBy,"ab") or
         // contains(UpdatedBy,"ab") or contains(Name,"ab")) and true. A total count is requested
         // only when both Top and Skip are present.
-        var result = await quasatorService.GetTypeOfEvents(filter: $@"(contains(CreatedBy,""{search}"") or contains(UpdatedBy,""{search}"") or contains(Name,""{search}"")) and {(string.IsNullOrEmpty(args.Filter)? "true" : args.Filter)}", orderby: $"{args.OrderBy}", expand: null, top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null, select: null, apply: null);
+        var result = await quasatorService.GetTypeOfEvents(filter: $@"(contains(CreatedBy,""{search}"") or contains(UpdatedBy,""{search}"") or contains(Name,""{search}"")) and {(string.IsNullOrEmpty(args.Filter)? "true" : args.Filter)}", orderby: $"{args.OrderBy}", expand: null, top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null, select: null);
         typeOfEvents = result.Value.AsODataEnumerable();
         count = result.Count;
       }

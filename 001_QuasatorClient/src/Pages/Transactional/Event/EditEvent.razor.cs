@@ -99,7 +99,7 @@ namespace Quasator.Client.Pages.Transactional.Event
         {
             try
             {
-                var result = await quasatorService.UpdateEvent(id:Id, body:_event);
+                var result = await quasatorService.UpdateEvent(id:Id, _event:_event);
                 // PreconditionFailed means the stored event changed since it was loaded; any other
                 // status closes the dialog with the edited event.
                 if (result.StatusCode != HttpStatusCode.PreconditionFailed)

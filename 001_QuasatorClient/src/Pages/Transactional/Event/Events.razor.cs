@@ -374,6 +374,145 @@ namespace Quasator.Client.Pages.Transactional.Event
                 page.AddAttribute(52, "MarkerClick", EventCallback.Factory.Create<RadzenGoogleMapMarker>(this, OnMarkerClick));
                 page.AddComponentReferenceCapture(53, value => map = (RadzenGoogleMap)value);
                 page.CloseComponent();
+
+                // Below the map, the events grid that Search, Grid0LoadData, AddButtonClick,
+                // EditRow, GridDeleteButtonClick and ExportClick work on.
+                page.OpenComponent<RadzenRow>(54);
+                page.AddAttribute(55, "AlignItems", AlignItems.Center);
+                page.AddAttribute(56, "ChildContent", (RenderFragment)(headerRow =>
+                {
+                    headerRow.OpenComponent<RadzenColumn>(57);
+                    headerRow.AddAttribute(58, "Size", (int?)12);
+                    headerRow.AddAttribute(59, "SizeMD", (int?)6);
+                    headerRow.AddAttribute(60, "ChildContent", (RenderFragment)(titleColumn =>
+                    {
+                        titleColumn.OpenComponent<RadzenText>(61);
+                        titleColumn.AddAttribute(62, "Text", "Events");
+                        titleColumn.AddAttribute(63, "TextStyle", TextStyle.H3);
+                        titleColumn.AddAttribute(64, "TagName", TagName.H1);
+                        titleColumn.AddAttribute(65, "style", "margin: 0");
+                        titleColumn.CloseComponent();
+                    }));
+                    headerRow.CloseComponent();
+
+                    headerRow.OpenComponent<RadzenColumn>(66);
+                    headerRow.AddAttribute(67, "Size", (int?)12);
+                    headerRow.AddAttribute(68, "SizeMD", (int?)6);
+                    headerRow.AddAttribute(69, "ChildContent", (RenderFragment)(buttonColumn =>
+                    {
+                        buttonColumn.OpenComponent<RadzenStack>(70);
+                        buttonColumn.AddAttribute(71, "Orientation", Orientation.Horizontal);
+                        buttonColumn.AddAttribute(72, "AlignItems", AlignItems.Center);
+                        buttonColumn.AddAttribute(73, "JustifyContent", JustifyContent.End);
+                        buttonColumn.AddAttribute(74, "Gap", "0.5rem");
+                        buttonColumn.AddAttribute(75, "ChildContent", (RenderFragment)(buttons =>
+                        {
+                            buttons.OpenComponent<RadzenSplitButton>(76);
+                            buttons.AddAttribute(77, "Icon", "get_app");
+                            buttons.AddAttribute(78, "Text", "Export");
+                            buttons.AddAttribute(79, "Click", EventCallback.Factory.Create<RadzenSplitButtonItem>(this, ExportClick));
+                            buttons.AddAttribute(80, "Variant", Variant.Flat);
+                            buttons.AddAttribute(81, "Shade", Shade.Lighter);
+                            buttons.AddAttribute(82, "ChildContent", (RenderFragment)(items =>
+                            {
+                                items.OpenComponent<RadzenSplitButtonItem>(83);
+                                items.AddAttribute(84, "Text", "Excel");
+                                items.AddAttribute(85, "Value", "xlsx");
+                                items.CloseComponent();
+
+                                items.OpenComponent<RadzenSplitButtonItem>(86);
+                                items.AddAttribute(87, "Text", "CSV");
+                                items.AddAttribute(88, "Value", "csv");
+                                items.CloseComponent();
+                            }));
+                            buttons.CloseComponent();
+
+                            buttons.OpenComponent<RadzenButton>(89);
+                            buttons.AddAttribute(90, "Icon", "add_circle_outline");
+                            buttons.AddAttribute(91, "Text", "Add");
+                            buttons.AddAttribute(92, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, AddButtonClick));
+                            buttons.AddAttribute(93, "Variant", Variant.Flat);
+                            buttons.CloseComponent();
+                        }));
+                        buttonColumn.CloseComponent();
+                    }));
+                    headerRow.CloseComponent();
+                }));
+                page.CloseComponent();
+
+                page.OpenComponent<RadzenTextBox>(94);
+                page.AddAttribute(95, "Placeholder", "Search ...");
+                page.AddAttribute(96, "style", "display: block; width: 100%");
+                page.AddAttribute(97, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, Search));
+                page.AddAttribute(98, "aria-label", "Search by all string columns");
+                page.CloseComponent();
+
+                page.OpenComponent<RadzenDataGrid<Quasator.Server.Models.quasator.Event>>(99);
+                page.AddAttribute(100, "ColumnWidth", "200px");
+                page.AddAttribute(101, "AllowFiltering", true);
+                page.AddAttribute(102, "FilterMode", FilterMode.SimpleWithMenu);
+                page.AddAttribute(103, "AllowPaging", true);
+                page.AddAttribute(104, "AllowSorting", true);
+                page.AddAttribute(105, "ShowPagingSummary", true);
+                page.AddAttribute(106, "PageSizeOptions", new int[] { 5, 10, 20, 30 });
+                page.AddAttribute(107, "Data", events);
+                page.AddAttribute(108, "LoadData", EventCallback.Factory.Create<LoadDataArgs>(this, Grid0LoadData));
+                page.AddAttribute(109, "Count", count);
+                page.AddAttribute(110, "RowDoubleClick", EventCallback.Factory.Create<DataGridRowMouseEventArgs<Quasator.Server.Models.quasator.Event>>(this, EditRow));
+                page.AddAttribute(111, "Columns", (RenderFragment)(columns =>
+                {
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(112);
+                    // TypeOfEvent is loaded through the "TypeOfEvent" expand of Grid0LoadData.
+                    columns.AddAttribute(113, "Property", "TypeOfEvent.Name");
+                    columns.AddAttribute(114, "Title", "Type Of Event");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(115);
+                    columns.AddAttribute(116, "Property", "Observation");
+                    columns.AddAttribute(117, "Title", "Observation");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(118);
+                    columns.AddAttribute(119, "Property", "Lat");
+                    columns.AddAttribute(120, "Title", "Lat");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(121);
+                    columns.AddAttribute(122, "Property", "Lng");
+                    columns.AddAttribute(123, "Title", "Lng");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(124);
+                    columns.AddAttribute(125, "Property", "CreatedAt");
+                    columns.AddAttribute(126, "Title", "Created At");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(127);
+                    columns.AddAttribute(128, "Property", "CreatedBy");
+                    columns.AddAttribute(129, "Title", "Created By");
+                    columns.CloseComponent();
+
+                    columns.OpenComponent<RadzenDataGridColumn<Quasator.Server.Models.quasator.Event>>(130);
+                    columns.AddAttribute(131, "Filterable", false);
+                    columns.AddAttribute(132, "Sortable", false);
+                    columns.AddAttribute(133, "Width", "70px");
+                    columns.AddAttribute(134, "TextAlign", TextAlign.Center);
+                    columns.AddAttribute(135, "Template", (RenderFragment<Quasator.Server.Models.quasator.Event>)(_event => cell =>
+                    {
+                        cell.OpenComponent<RadzenButton>(136);
+                        cell.AddAttribute(137, "ButtonStyle", ButtonStyle.Danger);
+                        cell.AddAttribute(138, "Icon", "delete");
+                        cell.AddAttribute(139, "Size", ButtonSize.Medium);
+                        cell.AddAttribute(140, "Shade", Shade.Lighter);
+                        cell.AddAttribute(141, "Variant", Variant.Flat);
+                        cell.AddAttribute(142, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, args => GridDeleteButtonClick(args, _event)));
+                        cell.AddEventStopPropagationAttribute(143, "onclick", true);
+                        cell.CloseComponent();
+                    }));
+                    columns.CloseComponent();
+                }));
+                page.AddComponentReferenceCapture(144, value => grid0 = (RadzenDataGrid<Quasator.Server.Models.quasator.Event>)value);
+                page.CloseComponent();
             }));
             builder.CloseComponent();
         }

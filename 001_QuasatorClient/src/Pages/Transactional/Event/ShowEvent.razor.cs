@@ -97,7 +97,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                         // Editing ends before the update is sent, so the form closes even when the
                         // save then fails.
                         isEditing = false;
-                        var result = await quasatorService.UpdateEvent(id: _event.Id, event_: _event);
+                        var result = await quasatorService.UpdateEvent(id: _event.Id, _event: _event);
                         if (result.IsSuccessStatusCode)
                         {
                             actionsFilter = $"EventId eq {Id} and CreatedBy eq '{Security.User.Id}' and DeletedAt eq null and (TypeOfActionId eq 1 or TypeOfActionId eq 2)";

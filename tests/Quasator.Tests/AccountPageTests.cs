@@ -1,0 +1,100 @@
+extern alias client;
+using Bunit;
+using client::Quasator.Client.Pages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using Quasator.Server.Models;
+using static Quasator.Tests.PageContext;
+
+namespace Quasator.Tests;
+
+/// <summary>
+/// The login, users, roles and profile pages against the real server.
+/// </summary>
+public class AccountPageTests : IClassFixture<QuasatorFactory>
+{
+    readonly QuasatorFactory factory;
+
+    public AccountPageTests(QuasatorFactory factory) => this.factory = factory;
+
+    async Task<PageContext> SignedIn(string email)
+    {
+        using (var scope = factory.Services.CreateScope())
+        {
+            var users = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
+            await users.CreateAsync(new ApplicationUser { UserName = email, Email = email, EmailConfirmed = true }, "Secret1!");
+        }
+        var context = new PageContext(factory);
+        await context.SignIn(email, "Secret1!");
+        return context;
+    }
+
+    [Fact]
+    public void LoginShowsTheErrorOfTheQueryString()
+    {
+        using var context = new PageContext(factory);
+        context.Services.GetRequiredService<NavigationManager>().NavigateTo("login?error=Invalid%20user%20or%20password&redirectUrl=/events");
+
+        var page = context.Render<Login>();
+
+        Assert.Contains("Invalid user or password", page.Find(".rz-alert").TextContent);
+        Assert.Equal("account/login?redirectUrl=/events", page.Find("form").GetAttribute("action"));
+    }
+
+    [Fact]
+    public async Task UsersPageListsAddsEditsAndDeletes()
+    {
+        using var context = await SignedIn("admin@example.com");
+
+        var page = context.Render<ApplicationUsers>();
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("admin@example.com")));
+
+        Click(page, "Add");
+        context.Save(("Email", "clerk@example.com"), ("Password", "Clerk1!x"), ("ConfirmPassword", "Clerk1!x"));
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("clerk@example.com")));
+
+        Row(page, "clerk@example.com").QuerySelector("td").Click();
+        context.Save(("Email", "office@example.com"), ("Password", "Office1!x"), ("ConfirmPassword", "Office1!x"));
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("office@example.com")));
+
+        context.Delete(page, "office@example.com");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("office@example.com")));
+    }
+
+    [Fact]
+    public async Task RolesPageAddsAndDeletes()
+    {
+        using var context = await SignedIn("roles@example.com");
+
+        var page = context.Render<ApplicationRoles>();
+        Click(page, "Add");
+        context.Save(("Name", "Dispatcher"));
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Dispatcher")));
+
+        context.Delete(page, "Dispatcher");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("Dispatcher")));
+    }
+
+    [Fact]
+    public async Task ProfileChangesThePasswordOnlyWithTheOldOne()
+    {
+        using var context = await SignedIn("profile@example.com");
+
+        var page = context.Render<Profile>();
+        void Change(string old)
+        {
+            foreach (var (name, value) in new[] { ("OldPassword", old), ("NewPassword", "Newer1!x"), ("ConfirmPassword", "Newer1!x") })
+                page.WaitForElement($"input[name={name}]").Change(value);
+            page.Find("form").Submit();
+        }
+
+        Change("Wrong1!x");
+        page.WaitForAssertion(() => Assert.Contains("Incorrect password.", page.Markup));
+        Change("Secret1!");
+        page.WaitForAssertion(() => Assert.Contains("Your password has been changed.", page.Markup));
+
+        await context.Http.GetAsync("account/logout");
+        await context.SignIn("profile@example.com", "Newer1!x");
+    }
+}

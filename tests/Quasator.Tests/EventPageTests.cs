@@ -1,0 +1,131 @@
+extern alias client;
+using Bunit;
+using client::Quasator.Client.Pages.Transactional.Event;
+using System.Net.Http.Json;
+using System.Text.Json;
+using static Quasator.Tests.PageContext;
+
+namespace Quasator.Tests;
+
+/// <summary>
+/// Home, the Events page's grid, an event's actions and ShowEvent against the real server.
+/// </summary>
+public class EventPageTests : IClassFixture<QuasatorFactory>
+{
+    readonly QuasatorFactory factory;
+
+    public EventPageTests(QuasatorFactory factory) => this.factory = factory;
+
+    static async Task<long> Post(PageContext context, string set, object row) =>
+        (await (await context.Http.PostAsJsonAsync($"odata/quasator/{set}", row)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt64();
+
+    [Fact]
+    public async Task HomeCountsEventsAndGroupsThemByType()
+    {
+        using var context = new PageContext(factory);
+        var fire = await Post(context, "TypeOfEvents", new { Name = "Wildfire" });
+        var flood = await Post(context, "TypeOfEvents", new { Name = "River flood" });
+        var total = (await context.Http.GetFromJsonAsync<JsonElement>("odata/quasator/Events?$count=true")).GetProperty("@odata.count").GetInt32();
+        foreach (var type in new[] { fire, fire, flood })
+            await Post(context, "Events", new { TypeOfEventId = type, Observation = "seen" });
+
+        var page = context.Render<client::Quasator.Client.Pages.Index>();
+
+        page.WaitForAssertion(() => Assert.Equal($"{total + 3}", page.Find("h2").TextContent));
+        var legend = page.Find(".rz-legend-items").TextContent;
+        Assert.Contains("Wildfire", legend);
+        Assert.Contains("River flood", legend);
+    }
+
+    [Fact]
+    public async Task EventsGridListsAddsEditsAndDeletes()
+    {
+        using var context = new PageContext(factory);
+        var type = await Post(context, "TypeOfEvents", new { Name = "Earthquake" });
+        await Post(context, "Events", new { TypeOfEventId = type, Observation = "cracked wall" });
+
+        var page = context.Render<Events>();
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("cracked wall")));
+
+        Click(page, "Add");
+        Choose(context.Dialogs, "TypeOfEventId", "Earthquake");
+        context.Save(("Observation", "fallen bridge"));
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("fallen bridge") && row.Contains("Earthquake")));
+
+        Open(page, "fallen bridge");
+        context.Save(("Observation", "fallen footbridge"));
+        page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("fallen footbridge")));
+
+        context.Delete(page, "cracked wall");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("cracked wall")));
+        var stored = await context.Http.GetFromJsonAsync<JsonElement>($"odata/quasator/Events?$filter=TypeOfEventId eq {type}");
+        Assert.Equal("fallen footbridge", Assert.Single(stored.GetProperty("value").EnumerateArray()).GetProperty("Observation").GetString());
+    }
+
+    async Task<long> SignedInEvent(PageContext context, string email)
+    {
+        using (var scope = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.CreateScope(factory.Services))
+        {
+            var users = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.AspNetCore.Identity.UserManager<Quasator.Server.Models.ApplicationUser>>(scope.ServiceProvider);
+            await users.CreateAsync(new() { UserName = email, Email = email, EmailConfirmed = true }, "Secret1!");
+        }
+        await context.SignIn(email, "Secret1!");
+        var type = await Post(context, "TypeOfEvents", new { Name = "Storm" });
+        return await Post(context, "Events", new { TypeOfEventId = type, Observation = $"roof of {email}" });
+    }
+
+    [Fact]
+    public async Task ShowEventTogglesThumbsAndSavesTheStatus()
+    {
+        using var context = new PageContext(factory);
+        var id = await SignedInEvent(context, "thumbs@example.com");
+        await Post(context, "Statuses", new { Name = "Closed", Color = "#00ff00" });
+
+        var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
+        string[] Badges() => page.FindAll(".rz-badge").Select(badge => badge.TextContent).ToArray();
+        page.WaitForAssertion(() => Assert.Contains("roof of thumbs@example.com", page.Markup));
+
+        Click(page, "thumb_up");
+        page.WaitForAssertion(() => Assert.Equal(new[] { "1", "0", "0" }, Badges()));
+        Click(page, "thumb_up");
+        page.WaitForAssertion(() => Assert.Equal(new[] { "0", "0", "0" }, Badges()));
+        Click(page, "thumb_down");
+        page.WaitForAssertion(() => Assert.Equal(new[] { "0", "1", "0" }, Badges()));
+
+        Click(page, "edit");
+        Choose(page, "TypeOfEventId", "Closed");
+        Click(page, "save");
+        page.WaitForAssertion(() => Assert.Contains("Closed", page.Markup));
+        var stored = await context.Http.GetFromJsonAsync<JsonElement>($"odata/quasator/Events({id})?$expand=Status");
+        Assert.Equal("Closed", stored.GetProperty("Status").GetProperty("Name").GetString());
+    }
+
+    [Fact]
+    public async Task ShowEventCommentsListAddEditAndDelete()
+    {
+        using var context = new PageContext(factory);
+        var id = await SignedInEvent(context, "comments@example.com");
+        await Post(context, "EventActions", new { EventId = id, TypeOfActionId = 1, Comment = "first look" });
+
+        var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
+        page.WaitForAssertion(() => Assert.Contains("roof of comments@example.com", page.Markup));
+        Click(page, "comment");
+        var dialogs = context.Dialogs;
+        dialogs.WaitForAssertion(() => Assert.Contains(Rows(dialogs), row => row.Contains("first look")));
+
+        Click(dialogs, "Add");
+        Choose(dialogs, "TypeOfActionId", "Comment");
+        Choose(dialogs, "EventId", "roof of comments@example.com");
+        context.Save(("Comment", "second look"));
+        dialogs.WaitForAssertion(() => Assert.Contains(Rows(dialogs), row => row.Contains("second look")));
+
+        Open(dialogs, "second look");
+        context.Save(("Comment", "closer look"));
+        dialogs.WaitForAssertion(() => Assert.Contains(Rows(dialogs), row => row.Contains("closer look")));
+
+        context.Delete(dialogs, "first look");
+        dialogs.WaitForAssertion(() => Assert.DoesNotContain(Rows(dialogs), row => row.Contains("first look")));
+        var stored = await context.Http.GetFromJsonAsync<JsonElement>($"odata/quasator/EventActions?$filter=EventId eq {id}");
+        Assert.Equal("closer look", Assert.Single(stored.GetProperty("value").EnumerateArray()).GetProperty("Comment").GetString());
+    }
+}
