@@ -38,7 +38,8 @@ oDataBuilder.EntitySet<AspNetUser>("AspNetUsers");
 oDataBuilder.EntitySet<AspNetRole>("AspNetRoles");
 oDataBuilder.EntitySet<AspNetUserRole>("AspNetUserRoles");
 
-builder.Services.AddControllers().AddOData(options =>
+// CSV for the exports and for the data API's sets asked for as text/csv.
+builder.Services.AddControllers(options => options.OutputFormatters.Add(new CsvDataContractSerializerOutputFormatter())).AddOData(options =>
 {
     options.AddRouteComponents("odata/quasator", oDataBuilder.GetEdmModel())
         .Count().Filter().OrderBy().Expand().Select().SetMaxTop(null);

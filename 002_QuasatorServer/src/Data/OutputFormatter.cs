@@ -20,7 +20,8 @@ public static class OutputFormatter
         GetPropertiesFromSelect(string queryString, Type type)
     {
         var values = HttpUtility.ParseQueryString(queryString);
-        var propertyNames = values["$select"]?.Split(",") ?? Array.Empty<string>();
+        // An entry "Nav.Prop as NavProp" is the column named by its alias.
+        var propertyNames = values["$select"]?.Split(",").Select(name => name.Split(" as ").Last().Trim()).ToArray() ?? Array.Empty<string>();
         // For wrapped rows the first generic argument of the wrapper is used as the entity type.
         var actualType = typeof(ISelectExpandWrapper).IsAssignableFrom(type) 
                 ? type.GenericTypeArguments.First() : type;
