@@ -2,9 +2,7 @@ extern alias client;
 using Bunit;
 using client::Quasator.Client.Pages;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
-using Quasator.Server.Models;
 using static Quasator.Tests.PageContext;
 
 namespace Quasator.Tests;
@@ -20,11 +18,7 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
 
     async Task<PageContext> SignedIn(string email)
     {
-        using (var scope = factory.Services.CreateScope())
-        {
-            var users = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
-            await users.CreateAsync(new ApplicationUser { UserName = email, Email = email, EmailConfirmed = true }, "Secret1!");
-        }
+        await factory.CreateUser(email, "Secret1!");
         var context = new PageContext(factory);
         await context.SignIn(email, "Secret1!");
         return context;

@@ -16,18 +16,15 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
 
     public EventPageTests(QuasatorFactory factory) => this.factory = factory;
 
-    static async Task<long> Post(PageContext context, string set, object row) =>
-        (await (await context.Http.PostAsJsonAsync($"odata/quasator/{set}", row)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt64();
-
     [Fact]
     public async Task HomeCountsEventsAndGroupsThemByType()
     {
         using var context = new PageContext(factory);
-        var fire = await Post(context, "TypeOfEvents", new { Name = "Wildfire" });
-        var flood = await Post(context, "TypeOfEvents", new { Name = "River flood" });
+        var fire = await context.Post("TypeOfEvents", new { Name = "Wildfire" });
+        var flood = await context.Post("TypeOfEvents", new { Name = "River flood" });
         var total = (await context.Http.GetFromJsonAsync<JsonElement>("odata/quasator/Events?$count=true")).GetProperty("@odata.count").GetInt32();
         foreach (var type in new[] { fire, fire, flood })
-            await Post(context, "Events", new { TypeOfEventId = type, Observation = "seen" });
+            await context.Post("Events", new { TypeOfEventId = type, Observation = "seen" });
 
         var page = context.Render<client::Quasator.Client.Pages.Index>();
 
@@ -41,8 +38,8 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
     public async Task EventsGridListsAddsEditsAndDeletes()
     {
         using var context = new PageContext(factory);
-        var type = await Post(context, "TypeOfEvents", new { Name = "Earthquake" });
-        await Post(context, "Events", new { TypeOfEventId = type, Observation = "cracked wall" });
+        var type = await context.Post("TypeOfEvents", new { Name = "Earthquake" });
+        await context.Post("Events", new { TypeOfEventId = type, Observation = "cracked wall" });
 
         var page = context.Render<Events>();
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("cracked wall")));
@@ -64,14 +61,10 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
 
     async Task<long> SignedInEvent(PageContext context, string email)
     {
-        using (var scope = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.CreateScope(factory.Services))
-        {
-            var users = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.AspNetCore.Identity.UserManager<Quasator.Server.Models.ApplicationUser>>(scope.ServiceProvider);
-            await users.CreateAsync(new() { UserName = email, Email = email, EmailConfirmed = true }, "Secret1!");
-        }
+        await factory.CreateUser(email, "Secret1!");
         await context.SignIn(email, "Secret1!");
-        var type = await Post(context, "TypeOfEvents", new { Name = "Storm" });
-        return await Post(context, "Events", new { TypeOfEventId = type, Observation = $"roof of {email}" });
+        var type = await context.Post("TypeOfEvents", new { Name = "Storm" });
+        return await context.Post("Events", new { TypeOfEventId = type, Observation = $"roof of {email}" });
     }
 
     [Fact]
@@ -79,7 +72,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
     {
         using var context = new PageContext(factory);
         var id = await SignedInEvent(context, "thumbs@example.com");
-        await Post(context, "Statuses", new { Name = "Closed", Color = "#00ff00" });
+        await context.Post("Statuses", new { Name = "Closed", Color = "#00ff00" });
 
         var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
         string[] Badges() => page.FindAll(".rz-badge").Select(badge => badge.TextContent).ToArray();
@@ -105,7 +98,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
     {
         using var context = new PageContext(factory);
         var id = await SignedInEvent(context, "comments@example.com");
-        await Post(context, "EventActions", new { EventId = id, TypeOfActionId = 1, Comment = "first look" });
+        await context.Post("EventActions", new { EventId = id, TypeOfActionId = 1, Comment = "first look" });
 
         var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
         page.WaitForAssertion(() => Assert.Contains("roof of comments@example.com", page.Markup));

@@ -21,9 +21,6 @@ public class ExportTests : IClassFixture<QuasatorFactory>
 
     public ExportTests(QuasatorFactory factory) => this.factory = factory;
 
-    static async Task<long> Post(PageContext context, string set, object row) =>
-        (await (await context.Http.PostAsJsonAsync($"odata/quasator/{set}", row)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt64();
-
     /// <summary>
     /// Filters the grid by the column with that title, sorts by it, and chooses the export item.
     /// </summary>
@@ -43,9 +40,9 @@ public class ExportTests : IClassFixture<QuasatorFactory>
     public async Task CsvHoldsTheFilteredSortedRowsAndVisibleColumns()
     {
         using var context = new PageContext(factory);
-        var type = await Post(context, "TypeOfEvents", new { Name = "Volcano" });
+        var type = await context.Post("TypeOfEvents", new { Name = "Volcano" });
         foreach (var observation in new[] { "ash fall", "lava flow", "ash cloud" })
-            await Post(context, "Events", new { TypeOfEventId = type, Observation = observation });
+            await context.Post("Events", new { TypeOfEventId = type, Observation = observation });
         var page = context.Render<Events>();
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("lava flow")));
 
@@ -62,9 +59,9 @@ public class ExportTests : IClassFixture<QuasatorFactory>
     public async Task ExcelWorkbookHoldsTheFilteredSortedRowsAndVisibleColumns()
     {
         using var context = new PageContext(factory);
-        var region = await Post(context, "PoliDivs", new { Name = "Region", Code = "RG" });
+        var region = await context.Post("PoliDivs", new { Name = "Region", Code = "RG" });
         foreach (var name in new[] { "Town B", "Village", "Town A" })
-            await Post(context, "PoliDivs", new { Name = name, Code = name.ToUpper(), ParentId = region });
+            await context.Post("PoliDivs", new { Name = name, Code = name.ToUpper(), ParentId = region });
         var page = context.Render<PoliDivs>();
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Village")));
 
@@ -83,8 +80,8 @@ public class ExportTests : IClassFixture<QuasatorFactory>
     public async Task DataApiSetsAnswerTextCsv()
     {
         using var context = new PageContext(factory);
-        await Post(context, "Statuses", new { Name = "Pending", Color = "amber" });
-        await Post(context, "Statuses", new { Name = "Done", Color = "green" });
+        await context.Post("Statuses", new { Name = "Pending", Color = "amber" });
+        await context.Post("Statuses", new { Name = "Done", Color = "green" });
         var request = new HttpRequestMessage(HttpMethod.Get, "odata/quasator/Statuses?$filter=Color ne 'green'&$select=Name,Color");
         request.Headers.Accept.ParseAdd("text/csv");
 

@@ -6,6 +6,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Radzen;
+using System.Net.Http.Json;
+using System.Text.Json;
 using Radzen.Blazor;
 
 namespace Quasator.Tests;
@@ -35,6 +37,12 @@ public class PageContext : BunitContext
         Services.AddScoped<SecurityService>();
         Dialogs = Render<RadzenDialog>();
     }
+
+    /// <summary>
+    /// Creates a row through the data API and answers its key.
+    /// </summary>
+    public async Task<long> Post(string set, object row) =>
+        (await (await Http.PostAsJsonAsync($"odata/quasator/{set}", row)).Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt64();
 
     /// <summary>
     /// Signs the HttpClient in and has SecurityService read the signed-in user, as the client does

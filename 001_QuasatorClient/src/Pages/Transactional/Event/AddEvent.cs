@@ -149,7 +149,7 @@ public class AddEvent : ComponentBase
     /// Each selected file is sent to the server in its own multipart POST. A null entry stops
     /// processing of it and every file after it.
     /// </summary>
-    private async void FilesReady(IMatFileUploadEntry[] files)
+    private async Task FilesReady(IMatFileUploadEntry[] files)
     {
         MemoryStream bytes = new MemoryStream();
         foreach (var file in files)
@@ -291,8 +291,7 @@ public class AddEvent : ComponentBase
                     // Lists each file that uploaded successfully, in upload order.
                     foreach (string entry in list)
                     {
-                        fields.OpenElement(59, "");
-                        fields.AddAttribute(60, "div");
+                        fields.OpenElement(59, "div");
                         fields.AddContent(61, entry);
                         fields.CloseElement();
                     }
