@@ -48,7 +48,7 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         context.Save(("Email", "clerk@example.com"), ("Password", "Clerk1!x"), ("ConfirmPassword", "Clerk1!x"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("clerk@example.com")));
 
-        Row(page, "clerk@example.com").QuerySelector("td").Click();
+        Click(page, () => Row(page, "clerk@example.com").QuerySelector("td"));
         context.Save(("Email", "office@example.com"), ("Password", "Office1!x"), ("ConfirmPassword", "Office1!x"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("office@example.com")));
 
@@ -79,8 +79,8 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         void Change(string old)
         {
             foreach (var (name, value) in new[] { ("OldPassword", old), ("NewPassword", "Newer1!x"), ("ConfirmPassword", "Newer1!x") })
-                page.WaitForElement($"input[name={name}]").Change(value);
-            page.Find("form").Submit();
+                Fill(page, name, value);
+            Act(page, () => page.Find("form").Submit());
         }
 
         Change("Wrong1!x");

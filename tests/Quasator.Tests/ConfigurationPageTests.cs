@@ -84,9 +84,8 @@ public class ConfigurationPageTests : IClassFixture<QuasatorFactory>
         context.Save(("Name", "Deep South"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Deep South")));
 
-        Row(page, "North").QuerySelector(".rz-row-toggler").Click();
-        Settle(page);
-        page.FindAll("button").Last(button => button.TextContent.Contains("Add")).Click();
+        Click(page, () => Row(page, "North").QuerySelector(".rz-row-toggler"));
+        Click(page, () => page.FindAll("button").Last(button => button.TextContent.Contains("Add")));
         context.Save(("Name", "Town hall"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Town hall")));
         Assert.Contains("Town hall", await Stored(context, "PoliDivEntities?$filter=PoliDiv/Code eq 'N'", "Name"));

@@ -28,11 +28,10 @@ public class ExportTests : IClassFixture<QuasatorFactory>
     {
         Settle(page);
         var index = page.FindAll("th .rz-column-title").ToList().FindIndex(title => title.TextContent == column);
-        page.FindAll("thead tr")[1].Children[index].QuerySelector("input").Change(filter);
+        Act(page, () => page.FindAll("thead tr")[1].Children[index].QuerySelector("input").Change(filter));
         page.WaitForAssertion(() => Assert.All(Rows(page), row => Assert.Contains(filter, row)));
-        page.FindAll("th .rz-column-title")[index].ParentElement.Click();
-        Settle(page);
-        page.FindAll(".rz-menuitem").Single(menuItem => menuItem.TextContent == item).Click();
+        Click(page, () => page.FindAll("th .rz-column-title")[index].ParentElement);
+        Click(page, () => page.FindAll(".rz-menuitem").Single(menuItem => menuItem.TextContent == item));
         return await context.Http.GetAsync(context.Services.GetRequiredService<NavigationManager>().Uri);
     }
 

@@ -65,20 +65,48 @@ public class PageContext : BunitContext
             markup = component.Markup;
     }
 
-    public static IElement Row(IRenderedComponent<IComponent> page, string text)
+    /// <summary>
+    /// Finds and triggers in one turn of the renderer, so that no render comes between the two.
+    /// </summary>
+    public static void Act(IRenderedComponent<IComponent> component, Action action) =>
+        component.InvokeAsync(action).GetAwaiter().GetResult();
+
+    public static IElement Row(IRenderedComponent<IComponent> page, string text) =>
+        page.FindAll(".rz-data-row").Single(row => row.TextContent.Contains(text));
+
+    /// <summary>
+    /// Clicks the element that find gives, once the page has settled.
+    /// </summary>
+    public static void Click(IRenderedComponent<IComponent> page, Func<IElement> find)
     {
         Settle(page);
-        return page.FindAll(".rz-data-row").Single(row => row.TextContent.Contains(text));
+        Act(page, () => find().Click());
     }
+
+    public static void Click(IRenderedComponent<IComponent> host, string text) =>
+        Click(host, () => host.FindAll("button").Single(button => button.TextContent.Contains(text)));
 
     /// <summary>
     /// Double-clicks the row with that text, which opens its edit dialog.
     /// </summary>
-    public static void Open(IRenderedComponent<IComponent> page, string text) =>
-        Row(page, text).QuerySelector("td:last-child").DoubleClick();
+    public static void Open(IRenderedComponent<IComponent> page, string text)
+    {
+        Settle(page);
+        Act(page, () => Row(page, text).QuerySelector("td:last-child").DoubleClick());
+    }
 
     public static IEnumerable<string> Rows(IRenderedComponent<IComponent> page) =>
         page.FindAll(".rz-data-row").Select(row => row.TextContent);
+
+    /// <summary>
+    /// Sets the named input of the component, once it is there and the component has settled.
+    /// </summary>
+    public static void Fill(IRenderedComponent<IComponent> host, string name, string value)
+    {
+        host.WaitForElement($"input[name={name}]");
+        Settle(host);
+        Act(host, () => host.Find($"input[name={name}]").Change(value));
+    }
 
     /// <summary>
     /// Fills the named inputs of the newest dialog and submits its form.
@@ -86,8 +114,8 @@ public class PageContext : BunitContext
     public void Save(params (string Name, string Value)[] fields)
     {
         foreach (var field in fields)
-            Dialogs.WaitForElement($"input[name={field.Name}]").Change(field.Value);
-        Dialogs.FindAll("form").Last().Submit();
+            Fill(Dialogs, field.Name, field.Value);
+        Act(Dialogs, () => Dialogs.FindAll("form").Last().Submit());
     }
 
     /// <summary>
@@ -95,24 +123,21 @@ public class PageContext : BunitContext
     /// </summary>
     public static void Choose(IRenderedComponent<IComponent> host, string name, string text)
     {
-        IElement DropDown() => host.WaitForElement($"input[name={name}]").Closest(".rz-dropdown");
-        DropDown().Click();
+        IElement DropDown() => host.Find($"input[name={name}]").Closest(".rz-dropdown");
+        host.WaitForElement($"input[name={name}]");
+        Click(host, DropDown);
         Settle(host);
-        DropDown().QuerySelector(".rz-lookup-search-input").Change(text);
+        Act(host, () => DropDown().QuerySelector(".rz-lookup-search-input").Change(text));
         host.WaitForAssertion(() => Assert.Contains(text, DropDown().QuerySelector(".rz-data-grid").TextContent));
-        Settle(host);
-        DropDown().QuerySelectorAll(".rz-data-row td").Single(cell => cell.TextContent.Contains(text)).Click();
+        Click(host, () => DropDown().QuerySelectorAll(".rz-data-row td").Single(cell => cell.TextContent.Contains(text)));
     }
-
-    public static void Click(IRenderedComponent<IComponent> host, string text) =>
-        host.FindAll("button").Single(button => button.TextContent.Contains(text)).Click();
 
     /// <summary>
     /// Clicks the delete button of the row with that text and confirms.
     /// </summary>
     public void Delete(IRenderedComponent<IComponent> page, string text)
     {
-        Row(page, text).QuerySelector("button.rz-danger").Click();
-        Dialogs.WaitForAssertion(() => Dialogs.FindAll("button").Single(button => button.TextContent.Trim() == "Ok").Click());
+        Click(page, () => Row(page, text).QuerySelector("button.rz-danger"));
+        Dialogs.WaitForAssertion(() => Act(Dialogs, () => Dialogs.FindAll("button").Single(button => button.TextContent.Trim() == "Ok").Click()));
     }
 }
