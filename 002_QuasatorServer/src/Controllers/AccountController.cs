@@ -142,11 +142,12 @@ namespace Quasator.Server.Controllers
         }
 
         /// <summary>
-        /// 200, or 400 with Identity's descriptions of why it refused.
+        /// 200, or 400 with Identity's descriptions of why it refused; ApplicationUsersController
+        /// answers the same way.
         /// </summary>
-        private IActionResult Answer(IdentityResult result)
+        internal static IActionResult Answer(IdentityResult result)
         {
-            return result.Succeeded ? Ok() : BadRequest(string.Join(" ", result.Errors.Select(error => error.Description)));
+            return result.Succeeded ? new OkResult() : new BadRequestObjectResult(string.Join(" ", result.Errors.Select(error => error.Description)));
         }
 
         private async Task SendMail(string to, string subject, string body)

@@ -60,7 +60,7 @@ namespace Quasator.Server.Controllers
             if (result.Succeeded)
                 result = await userManager.AddToRolesAsync(user, RoleNames(data));
 
-            return Answer(result);
+            return AccountController.Answer(result);
         }
 
         /// <summary>
@@ -91,14 +91,14 @@ namespace Quasator.Server.Controllers
                     result = await userManager.AddToRolesAsync(user, wanted.Except(current));
             }
 
-            return Answer(result);
+            return AccountController.Answer(result);
         }
 
         [HttpDelete("users/{id}")]
         public async Task<IActionResult> DeleteUser(string id)
         {
             var user = await userManager.FindByIdAsync(id);
-            return user == null ? NotFound() : Answer(await userManager.DeleteAsync(user));
+            return user == null ? NotFound() : AccountController.Answer(await userManager.DeleteAsync(user));
         }
 
         [HttpGet("roles")]
@@ -110,24 +110,19 @@ namespace Quasator.Server.Controllers
         [HttpPost("roles")]
         public async Task<IActionResult> CreateRole([FromBody] ApplicationRole data)
         {
-            return Answer(await roleManager.CreateAsync(new ApplicationRole { Name = data.Name }));
+            return AccountController.Answer(await roleManager.CreateAsync(new ApplicationRole { Name = data.Name }));
         }
 
         [HttpDelete("roles/{id}")]
         public async Task<IActionResult> DeleteRole(string id)
         {
             var role = await roleManager.FindByIdAsync(id);
-            return role == null ? NotFound() : Answer(await roleManager.DeleteAsync(role));
+            return role == null ? NotFound() : AccountController.Answer(await roleManager.DeleteAsync(role));
         }
 
         private static List<string> RoleNames(ApplicationUser data)
         {
             return (data.Roles ?? new List<ApplicationRole>()).Select(role => role.Name).ToList();
-        }
-
-        private IActionResult Answer(IdentityResult result)
-        {
-            return result.Succeeded ? Ok() : BadRequest(string.Join(" ", result.Errors.Select(error => error.Description)));
         }
     }
 }
