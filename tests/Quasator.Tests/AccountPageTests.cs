@@ -18,9 +18,8 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
 
     async Task<PageContext> SignedIn(string email)
     {
-        await factory.CreateUser(email, "Secret1!");
         var context = new PageContext(factory);
-        await context.SignIn(email, "Secret1!");
+        await context.SignInAsNewUser(email);
         return context;
     }
 

@@ -61,8 +61,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
 
     async Task<long> SignedInEvent(PageContext context, string email)
     {
-        await factory.CreateUser(email, "Secret1!");
-        await context.SignIn(email, "Secret1!");
+        await context.SignInAsNewUser(email);
         var type = await context.Post("TypeOfEvents", new { Name = "Storm" });
         return await context.Post("Events", new { TypeOfEventId = type, Observation = $"roof of {email}" });
     }

@@ -18,6 +18,8 @@ namespace Quasator.Tests;
 /// </summary>
 public class PageContext : BunitContext
 {
+    readonly QuasatorFactory factory;
+
     public HttpClient Http { get; }
 
     public IRenderedComponent<RadzenDialog> Dialogs { get; }
@@ -26,6 +28,7 @@ public class PageContext : BunitContext
     {
         // Each wait covers requests to the server in process, which a loaded machine slows.
         DefaultWaitTimeout = TimeSpan.FromSeconds(15);
+        this.factory = factory;
         JSInterop.Mode = JSRuntimeMode.Loose;
         // A chart lays itself out in the size that the browser measures for it.
         JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createChart", _ => true).SetResult(new() { Width = 600, Height = 300 });
@@ -54,6 +57,15 @@ public class PageContext : BunitContext
         var security = Services.GetRequiredService<SecurityService>();
         await security.InitializeAsync();
         Assert.Equal(email, security.User.Name);
+    }
+
+    /// <summary>
+    /// Makes a confirmed user with the password Secret1! and signs in as that user.
+    /// </summary>
+    public async Task SignInAsNewUser(string email)
+    {
+        await factory.CreateUser(email, "Secret1!");
+        await SignIn(email, "Secret1!");
     }
 
     /// <summary>

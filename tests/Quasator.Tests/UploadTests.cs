@@ -47,8 +47,7 @@ public class UploadTests : IClassFixture<QuasatorFactory>
             Assert.Equal(Convert.ToHexString(SHA256.HashData(bytes)), stored.GetProperty("HashCode").GetString());
         }
 
-        await factory.CreateUser("photos@example.com", "Secret1!");
-        await context.SignIn("photos@example.com", "Secret1!");
+        await context.SignInAsNewUser("photos@example.com");
         var type = await context.Post("TypeOfEvents", new { Name = "Hail" });
         var id = await context.Post("Events", new { TypeOfEventId = type, Observation = "dented cars" });
         var fileId = (await context.Http.GetFromJsonAsync<JsonElement>(paths[0])).GetProperty("Id").GetInt64();
