@@ -3,12 +3,13 @@ using Bunit;
 using client::Quasator.Client.Pages.Transactional.Event;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Radzen.Blazor;
 using static Quasator.Tests.PageContext;
 
 namespace Quasator.Tests;
 
 /// <summary>
-/// Home, the Events page's grid, an event's actions and ShowEvent against the real server.
+/// Home, the Events page's grid and map, an event's actions and ShowEvent against the real server.
 /// </summary>
 public class EventPageTests : IClassFixture<QuasatorFactory>
 {
@@ -57,6 +58,53 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("cracked wall")));
         var stored = await context.Http.GetFromJsonAsync<JsonElement>($"odata/quasator/Events?$filter=TypeOfEventId eq {type}");
         Assert.Equal("fallen footbridge", Assert.Single(stored.GetProperty("value").EnumerateArray()).GetProperty("Observation").GetString());
+
+        for (var i = 0; i < 11; i++)
+            await context.Post("Events", new { TypeOfEventId = type, Observation = $"aftershock {i}" });
+        var paged = context.Render<Events>();
+        paged.WaitForAssertion(() => Assert.Contains("aftershock", paged.Markup));
+        Settle(paged);
+        Assert.Equal(10, Rows(paged).Count());
+        await Search(paged);
+        Assert.Equal(10, Rows(paged).Count());
+    }
+
+    /// <summary>
+    /// Presses the map's Search button and waits until its handler is done.
+    /// </summary>
+    static async Task Search(IRenderedComponent<Events> page)
+    {
+        Settle(page);
+        await page.InvokeAsync(() => page.FindAll("button").Single(button => button.TextContent.Trim() == "search").ClickAsync(new()));
+    }
+
+    [Fact]
+    public async Task MapSearchShowsTheEventsOfTheChosenTypeOrStatusAndOpensOne()
+    {
+        using var context = new PageContext(factory);
+        await context.SignInAsNewUser("map@example.com");
+        var landslide = await context.Post("TypeOfEvents", new { Name = "Landslide" });
+        var blackout = await context.Post("TypeOfEvents", new { Name = "Blackout", svg = "<svg><path fill=\"#000000\"/></svg>" });
+        var reported = await context.Post("Statuses", new { Name = "Reported", Color = "#ff0000" });
+        var repaired = await context.Post("Statuses", new { Name = "Repaired", Color = "#00ff00" });
+        var slide = await context.Post("Events", new { TypeOfEventId = landslide, Observation = "road blocked" });
+        var dark = await context.Post("Events", new { TypeOfEventId = blackout, StatusId = reported, Observation = "no power" });
+        await context.Post("Events", new { TypeOfEventId = blackout, StatusId = repaired, Observation = "power back" });
+
+        var page = context.Render<Events>();
+        var map = page.FindComponent<RadzenGoogleMap>();
+        RadzenGoogleMapMarker Marker(string title) => map.Instance.Data.Single(marker => marker.Title == title);
+        page.WaitForAssertion(() => Marker($"{dark},Blackout"));
+        var firstLoad = Marker($"{dark},Blackout").Label;
+
+        Click(page, () => page.Find("li[aria-label=Landslide]"));
+        Click(page, () => page.Find("li[aria-label=Reported]"));
+        await Search(page);
+        Assert.Equal(new[] { $"{slide},Landslide", $"{dark},Blackout" }.Order(), map.Instance.Data.Select(marker => marker.Title).Order());
+        Assert.Equal(firstLoad, Marker($"{dark},Blackout").Label);
+
+        _ = map.InvokeAsync(() => map.Instance.MarkerClick.InvokeAsync(Marker($"{dark},Blackout")));
+        context.Dialogs.WaitForAssertion(() => Assert.Contains("no power", context.Dialogs.Markup));
     }
 
     async Task<long> SignedInEvent(PageContext context, string email)
