@@ -3,6 +3,8 @@ using Bunit;
 using client::Quasator.Client.Pages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using System.Net.Http.Json;
+using System.Text.Json;
 using static Quasator.Tests.PageContext;
 
 namespace Quasator.Tests;
@@ -23,6 +25,29 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         return context;
     }
 
+    /// <summary>
+    /// Deletes the row of an account list through the API, behind the page's back, so that the
+    /// page's own delete of it is refused.
+    /// </summary>
+    static async Task DeleteBehindThePage(PageContext context, string list, string field, string value)
+    {
+        var rows = await context.Http.GetFromJsonAsync<JsonElement>($"account/{list}");
+        var id = rows.EnumerateArray().Single(row => row.GetProperty(field).GetString() == value).GetProperty("id").GetString();
+        Assert.True((await context.Http.DeleteAsync($"account/{list}/{id}")).IsSuccessStatusCode);
+    }
+
+    /// <summary>
+    /// Deletes a row that is already gone, then another, and sees the alert come and go.
+    /// </summary>
+    static void DeleteFailsThenSucceeds(PageContext context, IRenderedComponent<IComponent> page, string gone, string other)
+    {
+        context.Delete(page, gone);
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll(".rz-alert")));
+        context.Delete(page, other);
+        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains(other)));
+        Assert.Empty(page.FindAll(".rz-alert"));
+    }
+
     [Fact]
     public void LoginShowsTheErrorOfTheQueryString()
     {
@@ -39,6 +64,7 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
     public async Task UsersPageListsAddsEditsAndDeletes()
     {
         using var context = await SignedIn("admin@example.com");
+        await factory.CreateUser("leaver@example.com", "Secret1!");
 
         var page = context.Render<ApplicationUsers>();
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("admin@example.com")));
@@ -51,22 +77,23 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         context.Save(("Email", "office@example.com"), ("Password", "Office1!x"), ("ConfirmPassword", "Office1!x"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("office@example.com")));
 
-        context.Delete(page, "office@example.com");
-        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("office@example.com")));
+        await DeleteBehindThePage(context, "users", "email", "leaver@example.com");
+        DeleteFailsThenSucceeds(context, page, "leaver@example.com", "office@example.com");
     }
 
     [Fact]
     public async Task RolesPageAddsAndDeletes()
     {
         using var context = await SignedIn("roles@example.com");
+        await context.Http.PostAsJsonAsync("account/roles", new { Name = "Driver" });
 
         var page = context.Render<ApplicationRoles>();
         Click(page, "Add");
         context.Save(("Name", "Dispatcher"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Dispatcher")));
 
-        context.Delete(page, "Dispatcher");
-        page.WaitForAssertion(() => Assert.DoesNotContain(Rows(page), row => row.Contains("Dispatcher")));
+        await DeleteBehindThePage(context, "roles", "name", "Driver");
+        DeleteFailsThenSucceeds(context, page, "Driver", "Dispatcher");
     }
 
     [Fact]
@@ -86,6 +113,7 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.Contains("Incorrect password.", page.Markup));
         Change("Secret1!");
         page.WaitForAssertion(() => Assert.Contains("Your password has been changed.", page.Markup));
+        Assert.DoesNotContain("Incorrect password.", page.Markup);
 
         await context.Http.GetAsync("account/logout");
         await context.SignIn("profile@example.com", "Newer1!x");

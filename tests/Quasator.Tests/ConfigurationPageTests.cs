@@ -77,12 +77,15 @@ public class ConfigurationPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("North")));
 
         Click(page, "Add");
+        context.Choose(context.Dialogs, "ParentId", "Nort");
         context.Save(("Name", "South"), ("Code", "S"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("South")));
 
         Open(page, "South");
+        context.Choose(context.Dialogs, "ParentId", "Nort");
         context.Save(("Name", "Deep South"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("Deep South")));
+        Assert.Equal(new[] { "Deep South" }, await Stored(context, "PoliDivs?$filter=PoliDiv1/Name eq 'North'", "Name"));
 
         Click(page, () => Row(page, "North").QuerySelector(".rz-row-toggler"));
         Click(page, () => page.FindAll("button").Last(button => button.TextContent.Contains("Add")));

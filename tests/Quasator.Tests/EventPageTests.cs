@@ -46,7 +46,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("cracked wall")));
 
         Click(page, "Add");
-        Choose(context.Dialogs, "TypeOfEventId", "Earthquake");
+        context.Choose(context.Dialogs, "TypeOfEventId", "Earthquake");
         context.Save(("Observation", "fallen bridge"));
         page.WaitForAssertion(() => Assert.Contains(Rows(page), row => row.Contains("fallen bridge") && row.Contains("Earthquake")));
 
@@ -133,7 +133,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.Equal(new[] { "0", "1", "0" }, Badges()));
 
         Click(page, "edit");
-        Choose(page, "TypeOfEventId", "Closed");
+        context.Choose(page, "TypeOfEventId", "Closed");
         Click(page, "save");
         page.WaitForAssertion(() => Assert.Contains("Closed", page.Markup));
         var stored = await context.Http.GetFromJsonAsync<JsonElement>($"odata/quasator/Events({id})?$expand=Status");
@@ -154,8 +154,8 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         dialogs.WaitForAssertion(() => Assert.Contains(Rows(dialogs), row => row.Contains("first look")));
 
         Click(dialogs, "Add");
-        Choose(dialogs, "TypeOfActionId", "Comment");
-        Choose(dialogs, "EventId", "roof of comments@example.com");
+        context.Choose(dialogs, "TypeOfActionId", "Comment");
+        context.Choose(dialogs, "EventId", "roof of comments@example.com");
         context.Save(("Comment", "second look"));
         dialogs.WaitForAssertion(() => Assert.Contains(Rows(dialogs), row => row.Contains("second look")));
 

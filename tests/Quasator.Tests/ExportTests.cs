@@ -79,7 +79,7 @@ public class ExportTests : IClassFixture<QuasatorFactory>
     public async Task DataApiSetsAnswerTextCsv()
     {
         using var context = new PageContext(factory);
-        await context.Post("Statuses", new { Name = "Pending", Color = "amber" });
+        await context.Post("Statuses", new { Name = "Pending, \"soon\"\nor later", Color = "amber" });
         await context.Post("Statuses", new { Name = "Done", Color = "green" });
         var request = new HttpRequestMessage(HttpMethod.Get, "odata/quasator/Statuses?$filter=Color ne 'green'&$select=Name,Color");
         request.Headers.Accept.ParseAdd("text/csv");
@@ -87,6 +87,6 @@ public class ExportTests : IClassFixture<QuasatorFactory>
         var response = await context.Http.SendAsync(request);
 
         Assert.Equal("text/csv", response.Content.Headers.ContentType.MediaType);
-        Assert.Equal($"Name,Color{Environment.NewLine}Pending,amber{Environment.NewLine}", await response.Content.ReadAsStringAsync());
+        Assert.Equal($"Name,Color{Environment.NewLine}\"Pending, \"\"soon\"\"\nor later\",amber{Environment.NewLine}", await response.Content.ReadAsStringAsync());
     }
 }

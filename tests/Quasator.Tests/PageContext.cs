@@ -131,16 +131,23 @@ public class PageContext : BunitContext
     }
 
     /// <summary>
-    /// Searches the drop-down grid of the named field for that text and picks the row.
+    /// Searches the drop-down grid of the named field for that text, waits until it lists only
+    /// rows that hold the text, and picks the row. The grid reads the typed text from the browser.
     /// </summary>
-    public static void Choose(IRenderedComponent<IComponent> host, string name, string text)
+    public void Choose(IRenderedComponent<IComponent> host, string name, string text)
     {
         IElement DropDown() => host.Find($"input[name={name}]").Closest(".rz-dropdown");
         host.WaitForElement($"input[name={name}]");
         Click(host, DropDown);
         Settle(host);
-        Act(host, () => DropDown().QuerySelector(".rz-lookup-search-input").Change(text));
-        host.WaitForAssertion(() => Assert.Contains(text, DropDown().QuerySelector(".rz-data-grid").TextContent));
+        JSInterop.Setup<string>("Radzen.getInputValue", _ => true).SetResult(text);
+        Act(host, () => DropDown().QuerySelector(".rz-lookup-search-input").Input(text));
+        host.WaitForAssertion(() =>
+        {
+            var rows = DropDown().QuerySelectorAll(".rz-data-row");
+            Assert.NotEmpty(rows);
+            Assert.All(rows, row => Assert.Contains(text, row.TextContent));
+        });
         Click(host, () => DropDown().QuerySelectorAll(".rz-data-row td").Single(cell => cell.TextContent.Contains(text)));
     }
 

@@ -68,7 +68,9 @@ namespace Quasator.Client.Pages
                 if (await DialogService.Confirm($"Are you sure you want to delete this role?", "Confirm", null) == true)
                 {
                     // An Id of null is passed as an empty string, so DeleteRole always receives a
-                    // non-null value; the list is reloaded only after a confirmed delete.
+                    // non-null value; the list is reloaded only after a confirmed delete. The alert
+                    // of an earlier failure is cleared first.
+                    errorVisible = false;
                     await Security.DeleteRole(role.Id ?? "");
                     roles = await Security.GetRoles();
                 }

@@ -73,7 +73,9 @@ namespace Quasator.Client.Pages
                 if (await DialogService.Confirm("Are you sure you want to delete this user?") == true)
                 {
                     // The Id is passed as an interpolated string, which turns a null Id into an
-                    // empty string rather than null.
+                    // empty string rather than null. The alert of an earlier failure is cleared
+                    // first.
+                    errorVisible = false;
                     await Security.DeleteUser($"{user.Id}");
 
                     // The list is reloaded only after a confirmed delete succeeds; if DeleteUser
@@ -85,8 +87,7 @@ namespace Quasator.Client.Pages
             catch (System.Exception ex)
             {
                 // Both flags are set together because the alert renders only when errorVisible is
-                // true and shows error as its body. Nothing here resets them, so once shown the
-                // alert stays up through later successful actions.
+                // true and shows error as its body.
                 errorVisible = true;
                 error = ex.Message;
             }

@@ -106,8 +106,9 @@ namespace Quasator.Client.Pages
         protected async System.Threading.Tasks.Task FormSubmit()
         {
             // Failures are shown in the danger alert rather than thrown, so the page stays usable
-            // after a rejected change. Neither flag is reset here, so after a failure followed by
-            // a success both alerts can be visible at once.
+            // after a rejected change. Both flags of the earlier attempt are cleared first, so only
+            // this attempt's alert shows.
+            errorVisible = successVisible = false;
             try
             {
                 // The old and new passwords are sent as the user typed them. The confirmation is

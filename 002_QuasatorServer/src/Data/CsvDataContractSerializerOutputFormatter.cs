@@ -33,9 +33,10 @@ public class CsvDataContractSerializerOutputFormatter : TextOutputFormatter
             foreach (var propertyInfo in collection)
             {
                 var value = OutputFormatter.GetValue(row, propertyInfo.Key);
-                // Values are neither quoted nor escaped, so a comma or line break inside a value
-                // splits the cell. Null becomes an empty cell.
-                cells.Add($"{value}".Trim());
+                // A value holding a comma, a double quote or a line break is quoted, with each
+                // double quote inside it doubled. Null becomes an empty cell.
+                var cell = $"{value}".Trim();
+                cells.Add(cell.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0 ? $"\"{cell.Replace("\"", "\"\"")}\"" : cell);
             }
             rows.AppendLine(string.Join(",", cells.ToArray()));
         }

@@ -70,9 +70,9 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
             {
                 // The user's filter text goes inside a single-quoted OData string literal, so each
                 // quote is doubled to stay part of the value; for example, O'Brien becomes
-                // O''Brien. An empty or null filter becomes contains(Code, ''), which still
-                // constrains on Code. The search matches Code even though the dropdown shows Name.
-                var result = await quasatorService.GetPoliDivs(filter: $@"contains(Code, '{(!string.IsNullOrEmpty(args.Filter) ? args.Filter.Replace("'", "''") : "")}')", orderby: $"{args.OrderBy}", top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null);
+                // O''Brien. An empty or null filter becomes contains(Name, ''). The search matches
+                // Name, the property the dropdown shows.
+                var result = await quasatorService.GetPoliDivs(filter: $@"contains(Name, '{(!string.IsNullOrEmpty(args.Filter) ? args.Filter.Replace("'", "''") : "")}')", orderby: $"{args.OrderBy}", top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null);
                 poliDivsForParentId = result.Value.AsODataEnumerable();
                 poliDivsForParentIdCount = result.Count;
 

@@ -65,9 +65,10 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
             try
             {
                 // The search text goes inside an OData string literal, so each single quote is
-                // doubled; an empty filter becomes contains(Code, ''), which matches every row. A
-                // total count is requested only when the grid pages with both Top and Skip.
-                var result = await quasatorService.GetPoliDivs(filter: $@"contains(Code, '{(!string.IsNullOrEmpty(args.Filter) ? args.Filter.Replace("'", "''") : "")}')", orderby: $"{args.OrderBy}", top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null);
+                // doubled; it matches Name, the property the dropdown shows, and an empty filter
+                // becomes contains(Name, ''), which matches every row. A total count is requested
+                // only when the grid pages with both Top and Skip.
+                var result = await quasatorService.GetPoliDivs(filter: $@"contains(Name, '{(!string.IsNullOrEmpty(args.Filter) ? args.Filter.Replace("'", "''") : "")}')", orderby: $"{args.OrderBy}", top: args.Top, skip: args.Skip, count: args.Top != null && args.Skip != null);
                 poliDivsForParentId = result.Value.AsODataEnumerable();
                 poliDivsForParentIdCount = result.Count;
 
