@@ -22,16 +22,17 @@ public class LayoutTests
             "--disable-background-networking", "--disable-component-update", "--disable-sync");
         using var browser = new ChromeDriver(ChromeDriverService.CreateDefaultService("/usr/bin/chromedriver"), options);
         var wait = new WebDriverWait(browser, TimeSpan.FromSeconds(60));
-        IWebElement Shown(string css) => wait.Until(_ => browser.FindElements(By.CssSelector(css)).FirstOrDefault(element => element.Displayed));
+        // The app re-renders while it loads, which can replace an element between find and read.
+        wait.IgnoreExceptionTypes(typeof(StaleElementReferenceException));
+        IWebElement Shown(string css, string text = "") =>
+            wait.Until(_ => browser.FindElements(By.CssSelector(css)).FirstOrDefault(element => element.Displayed && element.Text.Contains(text)));
 
         browser.Navigate().GoToUrl(new Uri(factory.ClientOptions.BaseAddress, "login"));
         Shown("input[name=Username]").SendKeys("layout@example.com");
         Shown("input[name=Password]").SendKeys("Secret1!");
         Shown("button[type=submit]").Click();
-        wait.Until(_ => Shown(".rz-profile-menu").Text.Contains("layout@example.com"));
-
-        Shown(".rz-profile-menu").Click();
-        wait.Until(_ => browser.FindElements(By.CssSelector(".rz-navigation-menu .rz-navigation-item-link")).FirstOrDefault(item => item.Displayed && item.Text.EndsWith("Logout"))).Click();
+        Shown(".rz-profile-menu", "layout@example.com").Click();
+        Shown(".rz-navigation-menu .rz-navigation-item-link", "Logout").Click();
         wait.Until(_ => new Uri(browser.Url).AbsolutePath == "/login");
         Assert.DoesNotContain(browser.Manage().Cookies.AllCookies, cookie => cookie.Name == ".AspNetCore.Identity.Application");
     }
