@@ -57,7 +57,7 @@ public class AccountPageTests : IClassFixture<QuasatorFactory>
         var page = context.Render<Login>();
 
         Assert.Contains("Invalid user or password", page.Find(".rz-alert").TextContent);
-        Assert.Equal("account/login?redirectUrl=/events", page.Find("form").GetAttribute("action"));
+        Assert.Equal("account/login?redirectUrl=%2fevents", page.Find("form").GetAttribute("action"));
     }
 
     [Fact]

@@ -85,23 +85,29 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         await context.SignInAsNewUser("map@example.com");
         var landslide = await context.Post("TypeOfEvents", new { Name = "Landslide" });
         var blackout = await context.Post("TypeOfEvents", new { Name = "Blackout", svg = "<svg><path fill=\"#000000\"/></svg>" });
+        var sinkhole = await context.Post("TypeOfEvents", new { Name = "Sinkhole", svg = "<svg><circle fill=\"#000000\"/></svg>" });
         var reported = await context.Post("Statuses", new { Name = "Reported", Color = "#ff0000" });
         var repaired = await context.Post("Statuses", new { Name = "Repaired", Color = "#00ff00" });
         var slide = await context.Post("Events", new { TypeOfEventId = landslide, Observation = "road blocked" });
         var dark = await context.Post("Events", new { TypeOfEventId = blackout, StatusId = reported, Observation = "no power" });
         await context.Post("Events", new { TypeOfEventId = blackout, StatusId = repaired, Observation = "power back" });
+        var hole = await context.Post("Events", new { TypeOfEventId = sinkhole, Observation = "street gone" });
 
         var page = context.Render<Events>();
         var map = page.FindComponent<RadzenGoogleMap>();
         RadzenGoogleMapMarker Marker(string title) => map.Instance.Data.Single(marker => marker.Title == title);
         page.WaitForAssertion(() => Marker($"{dark},Blackout"));
         var firstLoad = Marker($"{dark},Blackout").Label;
+        // An event with no status keeps its type's black fill.
+        Assert.Equal("<svg><circle fill=\"#000000\"/></svg>", Marker($"{hole},Sinkhole").Label);
 
         Click(page, () => page.Find("li[aria-label=Landslide]"));
+        Click(page, () => page.Find("li[aria-label=Sinkhole]"));
         Click(page, () => page.Find("li[aria-label=Reported]"));
         await Search(page);
-        Assert.Equal(new[] { $"{slide},Landslide", $"{dark},Blackout" }.Order(), map.Instance.Data.Select(marker => marker.Title).Order());
+        Assert.Equal(new[] { $"{slide},Landslide", $"{dark},Blackout", $"{hole},Sinkhole" }.Order(), map.Instance.Data.Select(marker => marker.Title).Order());
         Assert.Equal(firstLoad, Marker($"{dark},Blackout").Label);
+        Assert.Equal("<svg><circle fill=\"#000000\"/></svg>", Marker($"{hole},Sinkhole").Label);
 
         _ = map.InvokeAsync(() => map.Instance.MarkerClick.InvokeAsync(Marker($"{dark},Blackout")));
         context.Dialogs.WaitForAssertion(() => Assert.Contains("no power", context.Dialogs.Markup));
@@ -120,6 +126,7 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         using var context = new PageContext(factory);
         var id = await SignedInEvent(context, "thumbs@example.com");
         await context.Post("Statuses", new { Name = "Closed", Color = "#00ff00" });
+        var retired = await context.Post("Statuses", new { Name = "Retired", Color = "#888888" });
 
         var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
         string[] Badges() => page.FindAll(".rz-badge").Select(badge => badge.TextContent).ToArray();
@@ -133,6 +140,11 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         page.WaitForAssertion(() => Assert.Equal(new[] { "0", "1", "0" }, Badges()));
 
         Click(page, "edit");
+        context.Choose(page, "TypeOfEventId", "Retired");
+        await context.Http.DeleteAsync($"odata/quasator/Statuses({retired})");
+        Click(page, "save");
+        context.Notifications.WaitForAssertion(() => Assert.Contains("Unable to save Event", context.Notifications.Markup));
+        Assert.NotEmpty(page.FindAll("input[name=TypeOfEventId]"));
         context.Choose(page, "TypeOfEventId", "Closed");
         Click(page, "save");
         page.WaitForAssertion(() => Assert.Contains("Closed", page.Markup));

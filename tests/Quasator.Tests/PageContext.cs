@@ -14,7 +14,8 @@ namespace Quasator.Tests;
 
 /// <summary>
 /// Renders the client's pages with their services as the client's Program.cs joins them, the
-/// HttpClient pointed at the real server in process. Dialogs open in the RadzenDialog host.
+/// HttpClient pointed at the real server in process. Dialogs open in the RadzenDialog host, messages
+/// in the RadzenNotification host.
 /// </summary>
 public class PageContext : BunitContext
 {
@@ -23,6 +24,8 @@ public class PageContext : BunitContext
     public HttpClient Http { get; }
 
     public IRenderedComponent<RadzenDialog> Dialogs { get; }
+
+    public IRenderedComponent<RadzenNotification> Notifications { get; }
 
     public PageContext(QuasatorFactory factory)
     {
@@ -39,6 +42,7 @@ public class PageContext : BunitContext
         Services.AddScoped<quasatorService>();
         Services.AddScoped<SecurityService>();
         Dialogs = Render<RadzenDialog>();
+        Notifications = Render<RadzenNotification>();
     }
 
     /// <summary>

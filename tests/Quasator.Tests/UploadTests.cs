@@ -1,6 +1,7 @@
 extern alias client;
 using Bunit;
 using client::Quasator.Client.Pages.Transactional.Event;
+using Microsoft.AspNetCore.Components.Forms;
 using System.Net;
 using System.Net.Http.Json;
 using System.Security.Cryptography;
@@ -55,6 +56,19 @@ public class UploadTests : IClassFixture<QuasatorFactory>
 
         var page = context.Render<ShowEvent>(parameters => parameters.Add(p => p.Id, id));
         page.WaitForAssertion(() => Assert.Equal($"data:image/png;base64,{Convert.ToBase64String(photo)}", page.Find(".rz-carousel img").GetAttribute("src")));
+    }
+
+    [Fact]
+    public void AddEventReportsAnUploadThatCannotBeSent()
+    {
+        using var context = new PageContext(factory);
+        var page = context.Render<AddEvent>();
+
+        // Nothing listens on https://localhost:5001, where AddEvent sends its uploads, in the tests.
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[] { 1, 2, 3 }, "photo.png"));
+
+        context.Notifications.WaitForAssertion(() => Assert.Contains("Unable to upload file", context.Notifications.Markup));
+        Assert.DoesNotContain("photo.png", page.Markup);
     }
 
     [Fact]

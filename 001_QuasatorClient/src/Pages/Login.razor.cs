@@ -109,9 +109,9 @@ namespace Quasator.Client.Pages
                 {
                     column.OpenComponent<RadzenTemplateForm<string>>(13);
                     // Sent as a normal HTML form post to the server endpoint, not through
-                    // HttpClient; redirectUrl is added unencoded and becomes the text
-                    // "redirectUrl=" with nothing after it when absent.
-                    column.AddComponentParameter(14, "Action", "account/login?redirectUrl=" + redirectUrl);
+                    // HttpClient; redirectUrl is encoded again, so its own query string stays whole,
+                    // and becomes the text "redirectUrl=" with nothing after it when absent.
+                    column.AddComponentParameter(14, "Action", "account/login?redirectUrl=" + System.Web.HttpUtility.UrlEncode(redirectUrl));
                     // The data is a dummy string; RadzenLogin posts its own username and password
                     // fields.
                     column.AddComponentParameter(15, "Data", "login");

@@ -64,7 +64,9 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
 
         protected async System.Threading.Tasks.Task Search(Microsoft.AspNetCore.Components.ChangeEventArgs args)
         {
-            search = $"{ args.Value }";
+            // Quotes are doubled to stay inside the filter's string literals, e.g. O'Brien becomes
+            // O''Brien; the service sends a double quote as a single one.
+            search = $"{ args.Value }".Replace("'", "''").Replace("\"", "\"\"");
 
             // Reset to the first page before reloading. A narrower search can return fewer rows,
             // and the current page index could then point past the last page.

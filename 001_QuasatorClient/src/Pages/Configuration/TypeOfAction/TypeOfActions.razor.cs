@@ -56,7 +56,9 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
         /// </summary>
         protected async System.Threading.Tasks.Task Search(ChangeEventArgs args)
         {
-            search = $"{args.Value}";
+            // Quotes are doubled to stay inside the filter's string literals, e.g. O'Brien becomes
+            // O''Brien; the service sends a double quote as a single one.
+            search = $"{args.Value}".Replace("'", "''").Replace("\"", "\"\"");
 
             // Go back to the first page before reloading. Otherwise a narrower search would reuse
             // the old skip and could land past the end of the new, shorter result.

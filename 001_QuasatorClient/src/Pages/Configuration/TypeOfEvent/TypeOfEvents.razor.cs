@@ -53,7 +53,9 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
     {
       // Formatting through interpolation turns a null value into an empty string, so the filter
       // never receives null.
-      search = $"{args.Value}";
+      // Quotes are doubled to stay inside the filter's string literals, e.g. O'Brien becomes
+      // O''Brien; the service sends a double quote as a single one.
+      search = $"{args.Value}".Replace("'", "''").Replace("\"", "\"\"");
 
       // Return to the first page before reloading. Otherwise a narrower result could leave the
       // current skip past the last matching row and show an empty page.

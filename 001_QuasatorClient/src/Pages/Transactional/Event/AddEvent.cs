@@ -152,44 +152,53 @@ public class AddEvent : ComponentBase
     private async Task FilesReady(IMatFileUploadEntry[] files)
     {
         MemoryStream bytes = new MemoryStream();
-        foreach (var file in files)
+        try
         {
-
-            if (file == null)
+            foreach (var file in files)
             {
-                return;
+
+                if (file == null)
+                {
+                    return;
+                }
+                using (var memoryStream = new MemoryStream())
+                {
+                    await file.WriteToStreamAsync(memoryStream);
+                    bytes = memoryStream;
+                    // Rewinds the buffer so StreamContent sends the file from its first byte rather
+                    // than from the end where the write left it.
+                    bytes.Position = 0;
+
+                    var route = "https://localhost:5001/file/upload-stream-multipartreader";
+
+                    using var client = new HttpClient();
+
+                    var request = new HttpRequestMessage(HttpMethod.Post,
+                        route);
+
+                    using var content = new MultipartFormDataContent();
+                    // The part is named "file" and carries the original file name.
+                    content.Add(new StreamContent(bytes), "file", file.Name);
+
+                    request.Content = content;
+
+                    using var response = await client.SendAsync(request);
+                    // A non-success status throws here, so that file is not added to the list below.
+                    response.EnsureSuccessStatusCode();
+
+                    var value = await response.Content.ReadAsStringAsync();
+                    JsonConvert.DeserializeObject<Quasator.Server.Models.quasator.File>(value);
+                }
+
+                // Entries in this list are rendered under the upload control, one per uploaded file.
+                list.Add($"Name: {file.Name} - Size: {file.Size}");
             }
-            using (var memoryStream = new MemoryStream())
-            {
-                await file.WriteToStreamAsync(memoryStream);
-                bytes = memoryStream;
-                // Rewinds the buffer so StreamContent sends the file from its first byte rather
-                // than from the end where the write left it.
-                bytes.Position = 0;
-
-                var route = "https://localhost:5001/file/upload-stream-multipartreader";
-
-                var client = new HttpClient();
-
-                var request = new HttpRequestMessage(HttpMethod.Post,
-                    route);
-
-                using var content = new MultipartFormDataContent();
-                // The part is named "file" and carries the original file name.
-                content.Add(new StreamContent(bytes), "file", file.Name);
-
-                request.Content = content;
-
-                var response = await client.SendAsync(request);
-                // A non-success status throws here, so that file is not added to the list below.
-                response.EnsureSuccessStatusCode();
-
-                var value = await response.Content.ReadAsStringAsync();
-                JsonConvert.DeserializeObject<Quasator.Server.Models.quasator.File>(value);
-            }
-
-            // Entries in this list are rendered under the upload control, one per uploaded file.
-            list.Add($"Name: {file.Name} - Size: {file.Size}");
+        }
+        catch (System.Exception)
+        {
+            // An upload that fails stops the files after it and is reported, and the list keeps
+            // the files sent before it.
+            NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = $@"Error", Detail = $"Unable to upload file" });
         }
     }
 

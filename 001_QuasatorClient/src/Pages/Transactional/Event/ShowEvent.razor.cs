@@ -80,8 +80,8 @@ namespace Quasator.Client.Pages.Transactional.Event
         private string actionsFilter = "";
 
         /// <summary>
-        /// Any exception is swallowed, so a failed call leaves isEditing and the counts as they
-        /// were at the failure point with no message shown.
+        /// A failed call leaves isEditing and the counts as they were at the failure point and
+        /// shows an error message.
         /// </summary>
         private async void OnClick(string text)
         {
@@ -94,16 +94,21 @@ namespace Quasator.Client.Pages.Transactional.Event
                         break;
 
                     case ("Save"):
-                        // Editing ends before the update is sent, so the form closes even when the
-                        // save then fails.
-                        isEditing = false;
                         var result = await quasatorService.UpdateEvent(id: _event.Id, _event: _event);
                         if (result.IsSuccessStatusCode)
                         {
+                            // Editing ends only once the update is stored, so the form stays open
+                            // when the save fails.
+                            isEditing = false;
                             actionsFilter = $"EventId eq {Id} and CreatedBy eq '{Security.User.Id}' and DeletedAt eq null and (TypeOfActionId eq 1 or TypeOfActionId eq 2)";
                             // Reloading replaces _event so the read-only view shows the Status and
                             // PoliDivEntity1 names for the newly saved ids.
                             _event = await quasatorService.GetEventById(expand: "TypeOfEvent,Status,EventFiles,AspNetUser,PoliDivEntity1", id: Id);
+                        }
+                        else
+                        {
+                            // A refused save is reported below, as an unreachable server is.
+                            result.EnsureSuccessStatusCode();
                         }
                         break;
 
@@ -117,7 +122,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                             {
                                 update.DeletedAt = System.DateTime.Now;
                                 update.DeletedBy = Security.User.Id;
-                                await quasatorService.UpdateEventAction(update.Id, update);
+                                (await quasatorService.UpdateEventAction(update.Id, update)).EnsureSuccessStatusCode();
                             }
                             else
                             {
@@ -135,7 +140,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                             {
                                 update.DeletedAt = System.DateTime.Now;
                                 update.DeletedBy = Security.User.Id;
-                                await quasatorService.UpdateEventAction(update.Id, update);
+                                (await quasatorService.UpdateEventAction(update.Id, update)).EnsureSuccessStatusCode();
                             }
                             else
                             {
@@ -162,7 +167,7 @@ namespace Quasator.Client.Pages.Transactional.Event
             }
             catch (Exception)
             {
-
+                NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to save Event" });
             }
         }
     }
