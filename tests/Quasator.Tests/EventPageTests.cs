@@ -98,6 +98,8 @@ public class EventPageTests : IClassFixture<QuasatorFactory>
         RadzenGoogleMapMarker Marker(string title) => map.Instance.Data.Single(marker => marker.Title == title);
         page.WaitForAssertion(() => Marker($"{dark},Blackout"));
         var firstLoad = Marker($"{dark},Blackout").Label;
+        // The status colour keeps the quotes, so the browser still reads "/>" as the tag's end.
+        Assert.Equal("<svg><path fill=\"#ff0000\"/></svg>", firstLoad);
         // An event with no status keeps its type's black fill.
         Assert.Equal("<svg><circle fill=\"#000000\"/></svg>", Marker($"{hole},Sinkhole").Label);
 

@@ -126,13 +126,14 @@ namespace Quasator.Client.Pages.Transactional.Event
                 var svg =  "<svg width=\"24\" height=\"32\" viewBox=\"0 0 24 32\" fill=\"none\" xmlns=\"http://www.w3.org/2000/svg\">\n<path d=\"M10.1003 0.0756569C5.57812 0.807465 1.96912 3.85979 0.561802 8.14431C0.180262 9.3077 0.0426568 10.0895 0.011383 11.3718C-0.0136361 12.2599 -0.00112654 12.604 0.0864402 13.0918C0.655624 16.2818 3.30139 21.0416 7.79857 26.9962C9.38728 29.0915 11.7516 32 11.8767 32C12.0018 32 14.5912 28.8101 16.0736 26.8398C20.5333 20.8978 23.104 16.2505 23.6669 13.0918C23.817 12.2537 23.7732 10.5587 23.5731 9.57665C22.6286 4.8543 19.0134 1.19526 14.291 0.188242C13.628 0.0443823 13.3528 0.0193636 12.0956 0.00685407C11.051 -0.0119102 10.5069 0.00685445 10.1003 0.0756569ZM13.0964 6.16155C15.3793 6.63065 17.2308 8.48207 17.6999 10.7651C18.3691 13.9925 16.2925 17.1512 13.0651 17.8142C12.2895 17.9768 11.0886 17.9455 10.3443 17.7391C8.18011 17.1512 6.49757 15.3748 6.05349 13.2044C5.36546 9.86437 7.59216 6.64942 11.001 6.08649C11.4451 6.01143 12.571 6.05522 13.0964 6.16155Z\" fill=\"black\"/>\n</svg>\n";
                 
                 // Only types that have their own SVG get a status colour. The quoted black fill in
-                // that SVG is replaced with Status.Color, and stays black for an event with no
-                // status. Otherwise the default black pin above is used.
+                // that SVG is replaced with Status.Color, kept in quotes so that a following "/>"
+                // still closes the tag, and stays black for an event with no status. Otherwise the
+                // default black pin above is used.
                 if (item.TypeOfEvent.svg != null)
                 {
                     // This needs both TypeOfEvent and Status loaded, which is why the query
                     // expands "TypeOfEvent,Status".
-                    svg = item.TypeOfEvent.svg.Replace(bgcolor, item.Status?.Color ?? bgcolor);
+                    svg = item.TypeOfEvent.svg.Replace(bgcolor, item.Status is null ? bgcolor : $"\"{item.Status.Color}\"");
                     
                 }
                 // The title holds "Id,TypeName", and OnMarkerClick depends on that order. Missing
@@ -261,12 +262,12 @@ namespace Quasator.Client.Pages.Transactional.Event
                         continue;
                     }
                     // As on the first load, the quoted black fill in the type's SVG is swapped for
-                    // the status colour value, and stays black for an event with no status.
+                    // the quoted status colour, and stays black for an event with no status.
                     var bgcolor = "\"#000000\"";
 
                     // If a type has no SVG of its own, the default pin from Label is used, and no
                     // status colour is applied to it.
-                    var svg = item.TypeOfEvent.svg != null ? item.TypeOfEvent.svg.Replace(bgcolor, item.Status?.Color ?? bgcolor) : Label;
+                    var svg = item.TypeOfEvent.svg != null ? item.TypeOfEvent.svg.Replace(bgcolor, item.Status is null ? bgcolor : $"\"{item.Status.Color}\"") : Label;
 
                     markers.Add(new RadzenGoogleMapMarker
                     {
