@@ -166,7 +166,7 @@ namespace Quasator.Client.Pages
                         column.AddComponentParameter(52, "AllowPaging", true);
                         column.AddComponentParameter(53, "ShowPagingSummary", true);
                         // These are the page sizes offered in the pager.
-                        column.AddComponentParameter(54, "PageSizeOptions", (IEnumerable<int>)new int[] { 5, 10, 20, 30 });
+                        column.AddComponentParameter(54, "PageSizeOptions", new int[] { 5, 10, 20, 30 });
                         column.AddComponentParameter(55, "AllowSorting", true);
                         // Passing a new enumerable after a reload is what makes the grid show the
                         // updated list on the next render.

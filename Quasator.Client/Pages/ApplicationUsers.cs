@@ -46,7 +46,7 @@ namespace Quasator.Client.Pages
 
         protected async Task AddClick()
         {
-            var dialog = await DialogService.OpenAsync<AddApplicationUser>("Add Application User");
+            await DialogService.OpenAsync<AddApplicationUser>("Add Application User");
 
             // The dialog result is not inspected, so the list is refetched whether the dialog was
             // saved or cancelled, picking up any user the dialog created.
@@ -56,7 +56,7 @@ namespace Quasator.Client.Pages
         {
             // The edit dialog receives only the Id and has to load the user itself, so the grid's
             // row object is never edited directly.
-            var dialog = await DialogService.OpenAsync<EditApplicationUser>("Edit Application User",
+            await DialogService.OpenAsync<EditApplicationUser>("Edit Application User",
                 new Dictionary<string, object>() { { "Id", user.Id } });
 
             // Refetches after the edit dialog closes, however it closed, so changes saved inside
@@ -174,7 +174,7 @@ namespace Quasator.Client.Pages
                         gridColumn.AddComponentParameter(48, "AllowPaging", true);
                         gridColumn.AddComponentParameter(49, "ShowPagingSummary", true);
                         // These are the page sizes the pager offers to the user.
-                        gridColumn.AddComponentParameter(50, "PageSizeOptions", (IEnumerable<int>)new int[] { 5, 10, 20, 30 });
+                        gridColumn.AddComponentParameter(50, "PageSizeOptions", new int[] { 5, 10, 20, 30 });
                         gridColumn.AddComponentParameter(51, "AllowSorting", true);
                         gridColumn.AddComponentParameter(52, "Data", users);
                         gridColumn.AddComponentParameter(53, "RowSelect", EventCallback.Factory.Create<Quasator.Server.Models.ApplicationUser>(this, RowSelect));
@@ -208,7 +208,7 @@ namespace Quasator.Client.Pages
                                 // Each row's template captures its own user, so the callback
                                 // deletes the row whose button was clicked, not the row last
                                 // rendered.
-                                cell.AddComponentParameter(73, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => DeleteClick(user))));
+                                cell.AddComponentParameter(73, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteClick(user)));
                                 // Keeps the click on the delete button from reaching the row, so
                                 // deleting does not also fire RowSelect and open the edit dialog
                                 // for the same user.

@@ -26,9 +26,6 @@ namespace Quasator.Client.Pages
             // expand that navigation would be null and grouping would throw.
             var res = await quasatorService.GetEvents(expand: "TypeOfEvent");
             events = res.Value.ToList();
-            // This grouping is local and not kept; the chart builds its own grouping on each
-            // render.
-            var by_type_of_event = events.GroupBy(x => { return x.TypeOfEvent.Name; }).Select(x => new { type = x.Key, cuantity = x.Count() });
         }
 
         RadzenCarousel carousel;

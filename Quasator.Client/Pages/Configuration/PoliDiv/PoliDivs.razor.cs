@@ -91,7 +91,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
                 poliDivs = result.Value.AsODataEnumerable();
                 count = result.Count;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 // On failure, poliDivs and count keep their previous values, so the grid goes on
                 // showing the last successful page.
@@ -132,7 +132,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 // Errors from the confirm dialog or the delete call both end up here, and the grid
                 // is left unchanged.
@@ -206,7 +206,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
                 poliDivEntitiesForParentIdPoliDivEntities = result.Value.AsODataEnumerable();
                 poliDivEntitiesForParentIdPoliDivEntitiesCount = result.Count;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to load PoliDivEntity1" });
             }
@@ -228,7 +228,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
                 poliDivsForPoliDivIdPoliDivEntities = result.Value.AsODataEnumerable();
                 poliDivsForPoliDivIdPoliDivEntitiesCount = result.Count;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to load PoliDiv" });
             }
@@ -274,7 +274,7 @@ namespace Quasator.Client.Pages.Configuration.PoliDiv
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to delete PoliDivEntity" });
             }

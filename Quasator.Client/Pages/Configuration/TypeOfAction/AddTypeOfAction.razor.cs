@@ -163,7 +163,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
                 // The value is boxed to object so the generic TValue can be passed through
                 // AddAttribute. The picker then reads it back as TValue, which means TValue must
                 // match the model property's type, nullable or not.
-                field.AddAttribute(4, "Value", (object)value);
+                field.AddAttribute(4, "Value", value);
                 // ValueChanged writes straight into typeOfAction through setValue. Edits therefore
                 // change the model object before Save, and Cancel discards them only because the
                 // whole object is dropped.

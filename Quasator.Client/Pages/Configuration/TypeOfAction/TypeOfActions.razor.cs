@@ -92,7 +92,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
                 // page count.
                 count = result.Count;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 // On failure the user sees a generic message, and typeOfActions and count keep
                 // their previous values.
@@ -136,7 +136,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 // The same message is shown whether the confirm dialog or the delete call threw.
                 NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Error, Summary = $"Error", Detail = $"Unable to delete TypeOfAction" });
@@ -271,7 +271,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfAction
                         column.AddAttribute(61, "ShowPagingSummary", true);
                         // These are the page sizes offered in the pager. The chosen size reaches
                         // Grid0LoadData as args.Top.
-                        column.AddAttribute(62, "PageSizeOptions", (IEnumerable<int>)new int[] { 5, 10, 20, 30 });
+                        column.AddAttribute(62, "PageSizeOptions", new int[] { 5, 10, 20, 30 });
                         // Read on each render. Grid0LoadData sets typeOfActions and the re-render
                         // passes the new page to the grid.
                         column.AddAttribute(63, "Data", typeOfActions);

@@ -85,7 +85,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
         typeOfEvents = result.Value.AsODataEnumerable();
         count = result.Count;
       }
-      catch (System.Exception ex)
+      catch (System.Exception)
       {
         // If loading fails, typeOfEvents and count keep their previous values, so the grid still
         // shows the last successful page.
@@ -125,7 +125,7 @@ namespace Quasator.Client.Pages.Configuration.TypeOfEvent
           }
         }
       }
-      catch (Exception ex)
+      catch (Exception)
       {
         NotificationService.Notify(new NotificationMessage(){ Severity = NotificationSeverity.Error, Summary = $"Error", Detail = $"Unable to delete TypeOfEvent" });
       }
@@ -282,7 +282,7 @@ Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !
           column.AddAttribute(67, "ShowPagingSummary", true);
           // Page sizes offered in the pager. Top and Skip in LoadDataArgs follow the selected
           // size.
-          column.AddAttribute(68, "PageSizeOptions", (IEnumerable<int>)new int[] { 5, 10, 20, 30 });
+          column.AddAttribute(68, "PageSizeOptions", new int[] { 5, 10, 20, 30 });
           // Data and Count are whatever the last Grid0LoadData stored. Before the first load they
           // are null and 0.
           column.AddAttribute(69, "Data", typeOfEvents);

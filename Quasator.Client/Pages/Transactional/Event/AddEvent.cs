@@ -151,7 +151,6 @@ public class AddEvent : ComponentBase
     /// </summary>
     private async Task FilesReady(IMatFileUploadEntry[] files)
     {
-        MemoryStream bytes = new MemoryStream();
         try
         {
             foreach (var file in files)
@@ -164,10 +163,9 @@ public class AddEvent : ComponentBase
                 using (var memoryStream = new MemoryStream())
                 {
                     await file.WriteToStreamAsync(memoryStream);
-                    bytes = memoryStream;
                     // Rewinds the buffer so StreamContent sends the file from its first byte rather
                     // than from the end where the write left it.
-                    bytes.Position = 0;
+                    memoryStream.Position = 0;
 
                     var route = "https://localhost:5001/file/upload-stream-multipartreader";
 
@@ -178,7 +176,7 @@ public class AddEvent : ComponentBase
 
                     using var content = new MultipartFormDataContent();
                     // The part is named "file" and carries the original file name.
-                    content.Add(new StreamContent(bytes), "file", file.Name);
+                    content.Add(new StreamContent(memoryStream), "file", file.Name);
 
                     request.Content = content;
 

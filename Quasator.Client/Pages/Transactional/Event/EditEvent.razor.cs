@@ -90,7 +90,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                     }
             }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 NotificationService.Notify(new NotificationMessage(){ Severity = NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to load TypeOfEvent" });
             }
@@ -112,7 +112,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                 }
                 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 // Failures leave the dialog open with the "Cannot save Event" alert, so the user
                 // can retry.

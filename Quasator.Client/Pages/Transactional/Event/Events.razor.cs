@@ -50,9 +50,9 @@ namespace Quasator.Client.Pages.Transactional.Event
         {
             // The marker title must start with the event Id and a comma, because the Id is read
             // back from it here. For example, "42,Flood" opens event 42.
-            var id = long.Parse(marker.Title.Split(",")[0].ToString());
+            var id = long.Parse(marker.Title.Split(",")[0]);
 
-            var result = await DialogService.OpenAsync<ShowEvent>($"", new Dictionary<string, object>() { { "Id", id } },
+            await DialogService.OpenAsync<ShowEvent>($"", new Dictionary<string, object>() { { "Id", id } },
                                                 new DialogOptions()
                                                 {
                                                     Width = "30%",
@@ -363,7 +363,7 @@ namespace Quasator.Client.Pages.Transactional.Event
                 page.OpenComponent<RadzenGoogleMap>(43);
                 // The same list instance is passed on every render. OnClick clears it and refills
                 // it in place.
-                page.AddAttribute(44, "Data", (IEnumerable<RadzenGoogleMapMarker>)markers);
+                page.AddAttribute(44, "Data", markers);
                 page.AddAttribute(45, "ApiKey", "YOUR_GOOGLE_MAPS_API_KEY");
                 page.AddAttribute(46, "MapId", "YOUR_GOOGLE_MAP_ID");
                 page.AddAttribute(47, "Style", "height: 650px");

@@ -66,11 +66,7 @@ namespace Quasator.Client.Pages.Transactional.Event
             // and the carousel shows a spinner until at least one image is added.
             foreach (var item in _event.EventFiles.ToList())
             {
-                // nitem refers to the same object as item, so assigning File here also fills
-                // item.File for the next line.
-                var nitem = item;
-                Quasator.Server.Models.quasator.File file = await quasatorService.GetFileById(expand: "", id: item.FileId);
-                nitem.File = file;
+                item.File = await quasatorService.GetFileById(expand: "", id: item.FileId);
                 imgs.Add(Convert.ToBase64String(item.File.BlobFile));
             }
         }

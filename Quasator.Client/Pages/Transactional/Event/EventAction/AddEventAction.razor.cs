@@ -253,7 +253,7 @@ namespace Quasator.Client.Pages.Transactional.Event.EventAction
         {
             try
             {
-                var result = await quasatorService.CreateEventAction(eventAction);
+                await quasatorService.CreateEventAction(eventAction);
                 // The returned result is not used; the caller receives the local eventAction
                 // instance.
                 DialogService.Close(eventAction);
