@@ -17,17 +17,17 @@ public class CsvDataContractSerializerOutputFormatter : TextOutputFormatter
 
     public async override Task WriteResponseBodyAsync(OutputFormatterWriteContext context, Encoding selectedEncoding)
     {
-        var temp = (IQueryable)context.Object;
+        var items = (IQueryable)context.Object;
         var querystring = context.HttpContext.Request.QueryString;
 
         // With $select only the chosen simple properties become columns; otherwise every readable
         // simple property does.
         var collection = querystring.Value.Contains("$select")
-            ? OutputFormatter.GetPropertiesFromSelect(querystring.Value, temp.ElementType)
-            : OutputFormatter.GetProperties(temp.ElementType);
+            ? OutputFormatter.GetPropertiesFromSelect(querystring.Value, items.ElementType)
+            : OutputFormatter.GetProperties(items.ElementType);
 
         var rows = new StringBuilder();
-        foreach (var row in temp)
+        foreach (var row in items)
         {
             var cells = new List<string>();
             foreach (var propertyInfo in collection)

@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<AspNetRole> GetAspNetRoles()
         {
-            var items = this.context.AspNetRoles.AsQueryable<AspNetRole>();
-            return items;
+            return this.context.AspNetRoles.AsQueryable<AspNetRole>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/AspNetRoles(Id={Id})")]
         public SingleResult<AspNetRole> GetAspNetRole(string key)
         {
             var items = this.context.AspNetRoles.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/AspNetRoles(Id={Id})")]
         public IActionResult DeleteAspNetRole(string key)
@@ -129,7 +127,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 var result = this.context.AspNetRoles.Where(i => i.Id == key);
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<AspNetUserRole> GetAspNetUserRoles()
         {
-            var items = this.context.AspNetUserRoles.AsQueryable<AspNetUserRole>();
-            return items;
+            return this.context.AspNetUserRoles.AsQueryable<AspNetUserRole>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/AspNetUserRoles(UserId={UserId},RoleId={RoleId})")]
         public SingleResult<AspNetUserRole> GetAspNetUserRole(string UserId, string RoleId)
         {
             var items = this.context.AspNetUserRoles.Where(i => i.UserId == UserId && i.RoleId == RoleId);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/AspNetUserRoles(UserId={UserId},RoleId={RoleId})")]
         public IActionResult DeleteAspNetUserRole(string UserId, string RoleId)
@@ -133,7 +131,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 Request.QueryString = Request.QueryString.Add("$expand", "AspNetRole,AspNetUser");
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<AspNetUser> GetAspNetUsers()
         {
-            var items = this.context.AspNetUsers.AsQueryable<AspNetUser>();
-            return items;
+            return this.context.AspNetUsers.AsQueryable<AspNetUser>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/AspNetUsers(Id={Id})")]
         public SingleResult<AspNetUser> GetAspNetUser(string key)
         {
             var items = this.context.AspNetUsers.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/AspNetUsers(Id={Id})")]
         public IActionResult DeleteAspNetUser(string key)
@@ -129,7 +127,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 var result = this.context.AspNetUsers.Where(i => i.Id == key);
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

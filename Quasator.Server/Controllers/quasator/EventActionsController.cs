@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<EventAction> GetEventActions()
         {
-            var items = this.context.EventActions.AsQueryable<EventAction>();
-            return items;
+            return this.context.EventActions.AsQueryable<EventAction>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/EventActions(Id={Id})")]
         public SingleResult<EventAction> GetEventAction(long key)
         {
             var items = this.context.EventActions.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/EventActions(Id={Id})")]
         public IActionResult DeleteEventAction(long key)
@@ -135,7 +133,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 Request.QueryString = Request.QueryString.Add("$expand", "AspNetUser,Event,File,Status,Status1,TypeOfAction");
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

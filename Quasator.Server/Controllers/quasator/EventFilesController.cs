@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<EventFile> GetEventFiles()
         {
-            var items = this.context.EventFiles.AsQueryable<EventFile>();
-            return items;
+            return this.context.EventFiles.AsQueryable<EventFile>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/EventFiles(Id={Id})")]
         public SingleResult<EventFile> GetEventFile(long key)
         {
             var items = this.context.EventFiles.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/EventFiles(Id={Id})")]
         public IActionResult DeleteEventFile(long key)
@@ -135,7 +133,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 Request.QueryString = Request.QueryString.Add("$expand", "Event,File");
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

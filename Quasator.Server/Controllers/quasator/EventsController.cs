@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<Event> GetEvents()
         {
-            var items = this.context.Events.AsQueryable<Event>();
-            return items;
+            return this.context.Events.AsQueryable<Event>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/Events(Id={Id})")]
         public SingleResult<Event> GetEvent(long key)
         {
             var items = this.context.Events.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/Events(Id={Id})")]
         public IActionResult DeleteEvent(long key)
@@ -135,7 +133,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 Request.QueryString = Request.QueryString.Add("$expand", "AspNetUser,PoliDivEntity1,PoliDiv,Status,TypeOfEvent");
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

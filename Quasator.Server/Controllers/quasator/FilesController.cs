@@ -48,8 +48,7 @@ namespace Quasator.Server.Controllers.quasator
             // method.
             var items = this.context.Files.Where(i => i.Id == key);
             OnFileGet(ref items);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         partial void OnFileGet(ref IQueryable<Quasator.Server.Models.quasator.File> items);
 
@@ -182,7 +181,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 // 201 marks creation; the body is the stored row so generated values reach the
                 // client.
-                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception exception)
             {

@@ -47,8 +47,7 @@ namespace Quasator.Server.Controllers.quasator
             // lookup.
             var items = this.context.PoliDivEntities.Where(i => i.Id == key);
             OnPoliDivEntityGet(ref items);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         partial void OnPoliDivEntityGet(ref IQueryable<Quasator.Server.Models.quasator.PoliDivEntity> items);
 
@@ -188,7 +187,7 @@ namespace Quasator.Server.Controllers.quasator
                 Request.QueryString = Request.QueryString.Add("$expand", "PoliDivEntity1,PoliDiv");
 
                 // 201 signals creation and the body is read back from the database.
-                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception exception)
             {

@@ -46,8 +46,7 @@ namespace Quasator.Server.Controllers.quasator
             // An empty result becomes 404 through SingleResult.
             var items = this.context.PoliDivs.Where(i => i.Id == key);
             OnPoliDivGet(ref items);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         partial void OnPoliDivGet(ref IQueryable<Quasator.Server.Models.quasator.PoliDiv> items);
 
@@ -182,7 +181,7 @@ namespace Quasator.Server.Controllers.quasator
                 // Expands PoliDiv1 on the created row so clients need no follow-up read.
                 Request.QueryString = Request.QueryString.Add("$expand", "PoliDiv1");
 
-                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(itemToReturn)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception exception)
             {

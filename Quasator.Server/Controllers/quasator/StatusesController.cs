@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<Status> GetStatuses()
         {
-            var items = this.context.Statuses.AsQueryable<Status>();
-            return items;
+            return this.context.Statuses.AsQueryable<Status>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/Statuses(Id={Id})")]
         public SingleResult<Status> GetStatus(long key)
         {
             var items = this.context.Statuses.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/Statuses(Id={Id})")]
         public IActionResult DeleteStatus(long key)
@@ -129,7 +127,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 var result = this.context.Statuses.Where(i => i.Id == key);
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<TypeOfAction> GetTypeOfActions()
         {
-            var items = this.context.TypeOfActions.AsQueryable<TypeOfAction>();
-            return items;
+            return this.context.TypeOfActions.AsQueryable<TypeOfAction>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/TypeOfActions(Id={Id})")]
         public SingleResult<TypeOfAction> GetTypeOfAction(long key)
         {
             var items = this.context.TypeOfActions.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/TypeOfActions(Id={Id})")]
         public IActionResult DeleteTypeOfAction(long key)
@@ -129,7 +127,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 var result = this.context.TypeOfActions.Where(i => i.Id == key);
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {

@@ -22,16 +22,14 @@ namespace Quasator.Server.Controllers.quasator
         [HttpGet, EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         public IEnumerable<TypeOfEvent> GetTypeOfEvents()
         {
-            var items = this.context.TypeOfEvents.AsQueryable<TypeOfEvent>();
-            return items;
+            return this.context.TypeOfEvents.AsQueryable<TypeOfEvent>();
         }
         [EnableQuery(MaxExpansionDepth=10,MaxAnyAllExpressionDepth=10,MaxNodeCount=1000)]
         [HttpGet("/odata/quasator/TypeOfEvents(Id={Id})")]
         public SingleResult<TypeOfEvent> GetTypeOfEvent(long key)
         {
             var items = this.context.TypeOfEvents.Where(i => i.Id == key);
-            var result = SingleResult.Create(items);
-            return result;
+            return SingleResult.Create(items);
         }
         [HttpDelete("/odata/quasator/TypeOfEvents(Id={Id})")]
         public IActionResult DeleteTypeOfEvent(long key)
@@ -129,7 +127,7 @@ namespace Quasator.Server.Controllers.quasator
 
                 var result = this.context.TypeOfEvents.Where(i => i.Id == key);
 
-                return new ObjectResult(SingleResult.Create(result)) { StatusCode = 201 };
+                return new ObjectResult(SingleResult.Create(result)) { StatusCode = StatusCodes.Status201Created };
             }
             catch(System.Exception ex)
             {
